@@ -1,0 +1,237 @@
+using System;
+using System.Linq;
+using System.Data;
+using System.Data.SqlClient;
+using PelviVio.DAL;
+
+namespace PelviVio.Service
+{
+    public class Activity
+    {
+        DbSql db = new DbSql();
+        PelviVio.DAL.UserHelper uh = new DAL.UserHelper();
+        PelviVio.DAL.LogHelper lh = new PelviVio.DAL.LogHelper();
+        Commons common = new Commons();
+
+        /// <summary>
+        /// 公益活动列表
+        /// </summary>
+        /// <param name="strUserID"></param>
+        /// <param name="strCondition"></param>
+        public string GetActivityList(string strUserID, string strCondition)
+        {
+            if (strCondition == "" || strCondition == null)
+            {
+                strCondition = " 1=1 ";
+            }
+
+            string rslt = "";
+            string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,at.* " +
+                            "from Activity at left join SysUser su " +
+                            "on at.addUser = su.UserID " +
+                            " where at.DelFlag=0 and " + strCondition + " order by No";
+            try
+            {
+                if (uh.CheckUser(strUserID))
+                {
+                    DataTable dt = db.ExecuteQuery(strSql);
+                    if (dt.Rows.Count > 0)
+                    {
+                        rslt = "{\"msg\":\"Y\",\"data\":" + PelviVio.DAL.ConvertJson.ToJson(dt) + "}";
+                    }
+                    else
+                    {
+                        rslt = "{\"msg\":\"没有找到数据!\",\"data\":\"\"}";
+                    }
+                }
+                else
+                {
+                    rslt = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+
+                lh.SaveLog("公益活动列表", "查看", "UserID" + strUserID, strUserID);
+            }
+            catch (Exception ex)
+            {
+                rslt = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("查询公益活动列表", "UserID" + strUserID, ex.ToString());
+            }
+            return rslt;
+        }
+
+        /// <summary>
+        /// 公益活动详细信息
+        /// </summary>
+        /// <param name="strID"></param>
+        public string GetActivityDetail(string strID)
+        {
+            string rslt = "";
+            try
+            {
+                string strSql = "select * from Activity where DelFlag=0 and ID = '" + SqlQuote(strID) + "' ";
+                DataTable dt = db.ExecuteQuery(strSql);
+                if (dt.Rows.Count > 0)
+                {
+                    rslt = "{\"msg\":\"Y\",\"data\":" + PelviVio.DAL.ConvertJson.DataTableToJson(dt) + 
+                        ",\"html\":"+common.GetHtmlKey(strID) + ",\"file\":" + common.GetFileList(strID) + "}";
+                }
+                else
+                {
+                    rslt = "{\"msg\":\"没有找到数据!\",\"data\":\"\"}";
+                }
+
+                lh.SaveLog("公益活动详细信息", "查看", "ID" + strID, Guid.Empty.ToString());
+            }
+            catch (Exception ex)
+            {
+                rslt = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("查询公益活动详细信息", "ID" + strID, ex.ToString());
+            }
+            return rslt;
+        }
+         /// <summary>
+        /// 编辑公益活动
+        /// </summary>
+        /// <param name="strID"></param>
+        /// <param name="strTitle"></param>
+        /// <param name="strSummary"></param>
+        /// <param name="strDate"></param>
+        /// <param name="strUserID"></param>
+        /// <param name="strContents"></param>
+        /// <param name="strHtmlTitle"></param>
+        /// <param name="strHtmlKey"></param>
+        /// <param name="strHtmlDesc"></param>
+        /// <param name="strFileList"></param>
+        /// <returns></returns>
+        public string EditActivity(string strID, string strTitle, string strSummary, string strDate, string strUserID, 
+                                    string strContents,string strHtmlTitle,
+                                    string strHtmlKey, string strHtmlDesc, string strFileList)
+        {
+            string rslt = "";
+            try
+            {
+                if (uh.CheckUser(strUserID))
+                {
+                    SqlParameter parID = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    parID.Direction = ParameterDirection.Input;
+                    parID.Value = new Guid(strID == "" ? Guid.Empty.ToString() : strID);
+
+                    SqlParameter parTitle = new SqlParameter("@Title", SqlDbType.NVarChar,100);
+                    parTitle.Direction = ParameterDirection.Input;
+                    parTitle.Value = strTitle;
+
+                    SqlParameter parSummary = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
+                    parSummary.Direction = ParameterDirection.Input;
+                    parSummary.Value = strSummary;
+
+                    SqlParameter parDate = new SqlParameter("@Date", SqlDbType.Date);
+                    parDate.Direction = ParameterDirection.Input;
+                    parDate.Value = strDate == ""?"1990-01-01": strDate;
+
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new Guid(strUserID);
+
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContents;
+
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
+
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
+
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
+
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
+
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
+                    
+                    System.Data.IDataParameter[] paras = {parID,parTitle,parSummary,parDate,parUserID,parContents,
+                                                            parHtmlTitle,parHtmlKey, parHtmlDesc,parFileList,parReturnValue};
+
+                    db.RunProcedureNoQuery("sp_EditActivity", paras, true);
+
+                    rslt = paras[paras.Length - 1].Value.ToString();
+
+                    //返回1时，则是数据保存成功！
+                    if (rslt == "1")
+                    {
+                        rslt = rslt = "{\"msg\":\"Y\",\"data\":\"\"}";
+                    }
+                    else
+                    {
+                        rslt =rslt = "{\"msg\":\"" + rslt + "\",\"data\":\"\"}";
+                    }
+
+                    lh.SaveLog("编辑公益活动", "编辑公益活动", "ID：" + strID + ";标题：" + strTitle + ";简介：" + strSummary + 
+                    ";日期：" + strDate + ";URL：" + strFileList + 
+                    ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" + strHtmlDesc +
+                    ";用户ID" + strUserID, strUserID);
+                }
+                else
+                {
+                    rslt = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+            }
+            catch (Exception ex)
+            {
+                rslt = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("编辑公益活动", "ID：" + strID + ";标题：" + strTitle + ";简介：" + strSummary + 
+                    ";日期：" + strDate + ";URL：" + strFileList +
+                    ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" + strHtmlDesc +
+                    ";用户ID" + strUserID, ex.ToString());
+            }
+            return rslt;
+        }
+        public string DeleteActivity(string strID, string strAddUser)
+        {
+            string rslt = "";
+            try
+            {
+                if (uh.CheckUser(strAddUser))
+                {
+                    string strSql = "update Activity set DelFlag=1,UpdateUser='" + SqlQuote(strAddUser) + "',UpdateTime=GetDate()  where ID ='" + SqlQuote(strID) + "'";
+
+                    int line = db.ExecuteSql(strSql);
+
+                    if (line > 0)
+                    {
+                        common.DeleteData(strID);
+                        rslt = rslt = "{\"msg\":\"Y\",\"data\":\"\"}"; ;
+                    }
+                    else
+                    {
+                        rslt = "系统异常，请联系管理员!";
+                        rslt = rslt = "{\"msg\":\"" + rslt + "\",\"data\":\"\"}";
+                    }
+
+                    lh.SaveLog("公益活动", "删除", "ID:" + strID, strAddUser);
+                }
+                else
+                {
+                    rslt = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+            }
+            catch (Exception ex)
+            {
+                rslt = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("公益活动", "ID:" + strID, ex.ToString());
+            }
+            return rslt;
+        }
+
+        private static string SqlQuote(string value)
+        {
+            return value == null ? "" : value.Replace("'", "''");
+        }
+    }
+}

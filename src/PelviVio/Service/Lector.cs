@@ -1,0 +1,342 @@
+using System;
+using PelviVio.DAL;
+using System.Data.SqlClient;
+using System.Data;
+
+namespace PelviVio.Service
+{
+    /// <summary>
+    /// 表示领先级讲师业务逻辑类。
+    /// </summary>
+    public class Lector
+    {
+        DbSql db = new DbSql();
+        UserHelper uh = new UserHelper();
+        LogHelper lh = new LogHelper();
+        Commons common = new Commons();
+
+
+        /// <summary>
+        /// 获取领先级讲师列表。
+        /// </summary>
+        /// <returns>JSON格式结果。</returns>
+        public string GetLectorList(string strPageIndex, string strUserID, string strCondition)
+        {
+            string strResult = "";
+            int intPageSize = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["PageSize"].ToString());
+            int intPageIndex = Convert.ToInt32(strPageIndex);
+            if (strCondition == "" || strCondition == null)
+            {
+                strCondition = " 1=1 ";
+            }
+            string strSql = "select row_number() over(order by  SortNo ) as No,* from V_Lector where "
+                            + strCondition
+                            + "  order by No";
+            try
+            {
+                if (uh.CheckUser(strUserID))
+                {
+                    DataTable dt = db.ExecuteQuery(strSql);
+                    if (dt.Rows.Count > 0)
+                    {
+                        strResult = "{\"msg\":\"Y\",\"data\":" + ConvertJson.ToJson(dt) + "}";
+                    }
+                    else
+                    {
+                        strResult = "{\"msg\":\"没有找到数据!\",\"data\":\"\"}";
+                    }
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+                lh.SaveLog("讲师列表", "查看", "UserID" + strUserID, strUserID);
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("查询讲师列表", "UserID" + strUserID, ex.ToString());
+            }
+
+            return strResult;
+        }
+
+
+        /// <summary>
+        /// 获取领先级讲师详细信息
+        /// </summary>
+        /// <param name="strLectorID">讲师ID。</param>
+        /// <returns>JSON格式结果。</returns>
+        public string GetLectorDetail(string strLectorID)
+        {
+            string strResult = "";
+            try
+            {
+                string strSql = "select * from V_Lector where LectorID = '" + (strLectorID ?? "").Replace("'", "''") + "' ";
+                DataTable dt = db.ExecuteQuery(strSql);
+                if (dt.Rows.Count > 0)
+                {
+                    strResult = "{\"msg\":\"Y\",\"data\":" + ConvertJson.DataTableToJson(dt) + ",\"html\":" + common.GetHtmlKey(strLectorID) + ",\"file\":" + common.GetFileList(strLectorID) + "}";
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"没有找到数据!\",\"data\":\"\"}";
+                }
+                lh.SaveLog("讲师详细信息", "查看", "ID" + strLectorID, System.Guid.Empty.ToString());
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("查询讲师详细信息", "ID" + strLectorID, ex.ToString());
+            }
+
+            return strResult;
+        }
+
+        /// <summary>
+        /// 编辑讲师团队
+        /// </summary>
+        /// <param name="strLectorID">讲师ID。</param>
+        /// <param name="strLectorName">讲师姓名。</param> 
+        /// <param name="strLectorType">讲师类别。</param> 
+        /// <param name="strOverview">讲师概况。</param> 
+        /// <param name="strLectorCourse">主讲课程。</param> 
+        /// <param name="strServiceFirm">服务过的企业。</param> 
+        /// <param name="strHouor">荣誉。</param> 
+        /// <param name="strProfessback">专业背景。</param> 
+        /// <param name="strExpansion">扩展信息内容。</param> 
+        /// <param name="strUserID">当前用户ID。</param> 
+        /// <param name="strHtmlTitle">HTML静态标题。</param> 
+        /// <param name="strHtmlKey">HTML静态关键字。</param> 
+        /// <param name="strHtmlDesc">HTML静态描述。</param> 
+        /// <param name="strContents">图文内容。</param> 
+        /// <param name="strLectorPosition">讲师职位。</param> 
+        /// <param name="strFileList">讲师照片URL。</param> 
+        /// <returns>JSON格式结果。</returns>
+        public string EditLector(string strLectorID, string strLectorName,
+                                                    string strLectorType,
+                                                    string strOverview,
+                                                    string strLectorCourse,
+                                                    string strServiceFirm,
+                                                    string strHouor,
+                                                    string strProfessback,
+                                                    string strExpansion,
+                                                    string strUserID,
+                                                    string strHtmlTitle,
+                                                    string strHtmlKey,
+                                                    string strHtmlDesc,
+                                                    string strContents,
+                                                    string strLectorPosition,
+                                                    string strFileList)
+        {
+            string strResult = "";
+            try
+            {
+                if (uh.CheckUser(strUserID))
+                {
+                    SqlParameter pm1 = new SqlParameter("@LectorID", SqlDbType.UniqueIdentifier);
+                    pm1.Direction = ParameterDirection.Input;
+                    pm1.Value = new System.Guid(strLectorID == "" ? System.Guid.Empty.ToString() : strLectorID);
+
+                    SqlParameter pm2 = new SqlParameter("@LectorName", SqlDbType.NVarChar, 20);
+                    pm2.Direction = ParameterDirection.Input;
+                    pm2.Value = strLectorName;
+
+                    SqlParameter pm3 = new SqlParameter("@LectorType", SqlDbType.UniqueIdentifier);
+                    pm3.Direction = ParameterDirection.Input;
+                    pm3.Value = new System.Guid(strLectorType);
+
+                    SqlParameter pm4 = new SqlParameter("@Overview", SqlDbType.NVarChar, 2000);
+                    pm4.Direction = ParameterDirection.Input;
+                    pm4.Value = strOverview;
+
+                    SqlParameter pm5 = new SqlParameter("@LectorCourse", SqlDbType.NVarChar, 200);
+                    pm5.Direction = ParameterDirection.Input;
+                    pm5.Value = strLectorCourse;
+                    
+                    SqlParameter pm6 = new SqlParameter("@ServiceFirm", SqlDbType.NVarChar, 2000);
+                    pm6.Direction = ParameterDirection.Input;
+                    pm6.Value = strServiceFirm;
+
+                    SqlParameter pm7 = new SqlParameter("@Houor", SqlDbType.NVarChar, 500);
+                    pm7.Direction = ParameterDirection.Input;
+                    pm7.Value = strHouor;
+
+                    SqlParameter pm8 = new SqlParameter("@Professback", SqlDbType.NVarChar, 1000);
+                    pm8.Direction = ParameterDirection.Input;
+                    pm8.Value = strProfessback;
+
+                    SqlParameter pm9 = new SqlParameter("@Expansion", SqlDbType.NVarChar, 2000);
+                    pm9.Direction = ParameterDirection.Input;
+                    pm9.Value = strExpansion;
+
+                    SqlParameter pm10 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    pm10.Direction = ParameterDirection.Input;
+                    pm10.Value = new System.Guid(strUserID);
+
+                    SqlParameter pm11 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    pm11.Direction = ParameterDirection.Input;
+                    pm11.Value = strHtmlTitle;
+
+                    SqlParameter pm12 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    pm12.Direction = ParameterDirection.Input;
+                    pm12.Value = strHtmlKey;
+
+                    SqlParameter pm13 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    pm13.Direction = ParameterDirection.Input;
+                    pm13.Value = strHtmlDesc;
+
+                    SqlParameter pm14 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    pm14.Direction = ParameterDirection.Input;
+                    pm14.Value = strContents;
+
+                    SqlParameter pm15 = new SqlParameter("@LectorPosition", SqlDbType.NVarChar, 50);
+                    pm15.Direction = ParameterDirection.Input;
+                    pm15.Value = strLectorPosition;
+
+                    SqlParameter pm16 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    pm16.Direction = ParameterDirection.Input;
+                    pm16.Value = strFileList;
+
+
+                    SqlParameter pm18 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    pm18.Direction = ParameterDirection.Output;
+
+                    IDataParameter[] ps = { pm1, pm2, pm3, pm4, pm5, pm6, pm7, pm8, pm9, pm10, pm11, pm12, pm13, pm14, pm15, pm16, pm18 };
+                    db.RunProcedureNoQuery("sp_EditLector", ps, true);
+
+                    strResult = ps[ps.Length - 1].Value.ToString();
+                    if (strResult == "1")
+                    {
+                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                    }
+                    else
+                    {
+                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                    }
+                    lh.SaveLog("编辑讲师团队", "编辑讲师团队", "LectorID：" + strLectorID +
+                                                                        ";讲师姓名：" + strLectorName +
+                                                                        ";讲师类别：" + strLectorType +
+                                                                        ";讲师照片URL：" + strFileList +
+                                                                        ";讲师概况：" + strOverview +
+                                                                        ";主讲课程" + strLectorCourse +
+                                                                        ";服务过的企业" + strServiceFirm +
+                                                                        ";荣誉：" + strHouor +
+                                                                        ";专业背景：" + strProfessback +
+                                                                        ";讲师职位：" + strLectorPosition +
+                                                                        ";扩展信息：" + strExpansion +
+                                                                        ";HTML静态标题：" + strHtmlTitle +
+                                                                        ";HTML静态关键字：" + strHtmlKey +
+                                                                        ";HTML静态描述：" + strHtmlDesc +                                                                      
+                                                                        ";用户ID" + strUserID, strUserID);
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("编辑讲师团队", "LectorID：" + strLectorID +
+                                                    ";讲师姓名：" + strLectorName +
+                                                    ";讲师类别：" + strLectorType +
+                                                    ";讲师照片URL：" + strFileList +
+                                                    ";讲师概况：" + strOverview +
+                                                    ";主讲课程" + strLectorCourse +
+                                                    ";服务过的企业" + strServiceFirm +
+                                                    ";荣誉：" + strHouor +
+                                                    ";专业背景：" + strProfessback +
+                                                    ";讲师职位：" + strLectorPosition +
+                                                    ";扩展信息：" + strExpansion +
+                                                    ";HTML静态标题：" + strHtmlTitle +
+                                                    ";HTML静态关键字：" + strHtmlKey +
+                                                    ";HTML静态描述：" + strHtmlDesc +                                                   
+                                                    ";用户ID" + strUserID, ex.ToString());
+            }
+
+            return strResult;
+        
+        }
+
+        /// <summary>
+        /// 删除讲师团队
+        /// </summary>
+        /// <param name="LectorID">讲师ID。</param>
+        /// <param name="strAddUser">操作用户。</param>
+        /// <returns>JSON格式结果。</returns>
+        public string DeleteLector(string LectorID, string strAddUser)
+        {
+            string strResult = "";
+            try
+            {
+                if (uh.CheckUser(strAddUser))
+                {
+                    string strSql = "update Lector set DelFlag=1,UpdateUser='" + (strAddUser ?? "").Replace("'", "''") + "',UpdateTime=GetDate()  where LectorID ='" + (LectorID ?? "").Replace("'", "''") + "'";
+                    int intResult = db.ExecuteSql(strSql);
+                    if (intResult > 0)
+                    {
+                        common.DeleteData(LectorID);
+                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                    }
+                    else
+                    {
+                        strResult = "系统异常，请联系管理员!";
+                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                    }
+                    lh.SaveLog("讲师团队", "删除", "LectorID:" + LectorID, strAddUser);
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("讲师团队", "LectorID:" + LectorID, ex.ToString());
+            }
+
+            return strResult;
+        }
+
+        /// <summary>
+        /// 获取讲师列表[返回DataTable]。
+        /// </summary>
+        /// <param name="strAddUser">操作用户。</param>
+        /// <param name="strWhere">记录选择条件。</param>
+        /// <param name="strPageIndex">要返回的页码，0表示不分页。</param>
+        /// <returns>DataTable 数据集。</returns>
+        public DataTable GetLectorListByDataTable(string strAddUser, string strWhere, string strPageIndex, string strPageSize)
+        {
+            DataTable dt = null;
+            if (strWhere == "" || strWhere == null)
+                strWhere = "1=1";
+            int intPageSize = 0;
+            if (strPageSize == "" || strPageSize == null)
+            {
+                intPageSize = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["PageSize"].ToString());
+            }
+            else
+            {
+                intPageSize = Convert.ToInt32(strPageSize);
+            }
+            int intCurrentPageIndex = Convert.ToInt32(strPageIndex);
+            try
+            {
+                string strsql = "select top "+intPageSize+" * " +
+                   " from (select row_number() over(order by  lt.SortNo asc ) as rownumber,rt.Contents,lt.* from V_Lector lt left join RichText rt on lt.ContentID = rt.ID where "
+                    + strWhere + ")a  where rownumber > (" + intCurrentPageIndex + "-1)* " + intPageSize
+                    + " order by rownumber ";
+                dt = db.ExecuteQuery(strsql);
+                lh.SaveLog("讲师列表DataTable", "查看", "查询条件：" + strWhere.Replace("'", "''"), System.Guid.Empty.ToString());
+            }
+            catch (Exception ex)
+            {
+                lh.SaveErr("讲师列表DataTable", "查询条件：" + strWhere.Replace("'", "''"), ex.ToString());
+            }
+            return dt;
+        }
+    }
+
+}

@@ -1,0 +1,255 @@
+using System;
+using System.Linq;
+using PelviVio.DAL;
+using System.Data.SqlClient;
+using System.Data;
+
+namespace PelviVio.Service
+{
+    /// <summary>
+    /// 表示了新闻动态业务逻辑类。
+    /// </summary>
+    public class News
+    {
+        DbSql db = new DbSql();
+        UserHelper uh = new UserHelper();
+        LogHelper lh = new LogHelper();
+        Commons common = new Commons();
+
+        public string GetNewsList(string strUserID, string strCondition)
+        {
+            if (strCondition == "" || strCondition == null)
+            {
+                strCondition = " 1=1 ";
+            }
+            string strResult = "";
+            string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,at.* from News at left join SysUser su on at.addUser = su.UserID  where at.DelFlag=0 and "
+                            + strCondition
+                            + " order by No";
+            try
+            {
+                if (uh.CheckUser(strUserID))
+                {
+                    DataTable dt = db.ExecuteQuery(strSql);
+                    if (dt.Rows.Count > 0)
+                    {
+                        strResult = "{\"msg\":\"Y\",\"data\":" + ConvertJson.ToJson(dt) + "}";
+                    }
+                    else
+                    {
+                        strResult = "{\"msg\":\"没有找到数据!\",\"data\":\"\"}";
+                    }
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+                lh.SaveLog("新闻列表", "查看", "UserID" + strUserID, strUserID);
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("查询新闻列表", "UserID" + strUserID, ex.ToString());
+            }
+
+            return strResult;
+        }
+
+        /// <summary>
+        /// 获取新闻动态详细信息
+        /// </summary>
+        /// <param name="strID">新闻动态ID。</param>
+        /// <returns>JSON格式结果。</returns>
+        public string GetNewsDetail(string strID)
+        {
+            string strResult = "";
+            try
+            {
+                string strSql = "select * from News where DelFlag=0 and ID = '" + (strID ?? "").Replace("'", "''") + "' ";
+                DataTable dt = db.ExecuteQuery(strSql);
+                if (dt.Rows.Count > 0)
+                {
+                    strResult = "{\"msg\":\"Y\",\"data\":" + ConvertJson.DataTableToJson(dt) + ",\"html\":" + common.GetHtmlKey(strID) + ",\"file\":" + common.GetFileList(strID) + "}";
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"没有找到数据!\",\"data\":\"\"}";
+                }
+                lh.SaveLog("新闻详细信息", "查看", "ID" + strID, System.Guid.Empty.ToString());
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("查询新闻详细信息", "ID" + strID, ex.ToString());
+            }
+
+            return strResult;
+        }
+
+        /// <summary>
+        /// 编辑新闻动态
+        /// </summary>
+        /// <param name="strID">新闻动态ID。</param>
+        /// <param name="strTitle">新闻标题。</param> 
+        /// <param name="strSummary">新闻简介。</param> 
+        /// <param name="strAuthor">作者。</param> 
+        /// <param name="strPublishDate">发布日期。</param> 
+        /// <param name="strUserID">当前用户ID。</param> 
+        /// <param name="strContents">图文内容。</param> 
+        /// <param name="strHtmlTitle">HTML静态标题。</param> 
+        /// <param name="strHtmlKey">HTML静态关键字。</param> 
+        /// <param name="strHtmlDesc">HTML静态描述。</param> 
+        /// <param name="strFileList">图片视频URL。</param> 
+        /// <returns>JSON格式结果。</returns>
+        public string EditNews(string strID, string strTitle,
+                                                string strSummary,
+                                                string strAuthor,
+                                                string strPublishDate,
+                                                string strUserID,
+                                                string strContents,
+                                                string strHtmlTitle,
+                                                string strHtmlKey,
+                                                string strHtmlDesc,
+                                                string strFileList)
+        {
+            string strResult = "";
+            try
+            {
+                if (uh.CheckUser(strUserID))
+                {
+                    SqlParameter pm1 = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    pm1.Direction = ParameterDirection.Input;
+                    pm1.Value = new System.Guid(strID == "" ? System.Guid.Empty.ToString() : strID);
+
+                    SqlParameter pm2 = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
+                    pm2.Direction = ParameterDirection.Input;
+                    pm2.Value = strTitle;
+
+                    SqlParameter pm3 = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
+                    pm3.Direction = ParameterDirection.Input;
+                    pm3.Value = strSummary;
+
+                    SqlParameter pm4 = new SqlParameter("@Author", SqlDbType.NVarChar, 50);
+                    pm4.Direction = ParameterDirection.Input;
+                    pm4.Value = strAuthor;
+
+                    SqlParameter pm5 = new SqlParameter("@PublishDate", SqlDbType.Date);
+                    pm5.Direction = ParameterDirection.Input;
+                    pm5.Value = strPublishDate == "" ? "1990-01-01" : strPublishDate;
+
+                    SqlParameter pm6 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    pm6.Direction = ParameterDirection.Input;
+                    pm6.Value = new System.Guid(strUserID);
+
+                    SqlParameter pm7 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    pm7.Direction = ParameterDirection.Input;
+                    pm7.Value = strContents;
+
+                    SqlParameter pm8 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    pm8.Direction = ParameterDirection.Input;
+                    pm8.Value = strHtmlTitle;
+
+                    SqlParameter pm9 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    pm9.Direction = ParameterDirection.Input;
+                    pm9.Value = strHtmlKey;
+
+                    SqlParameter pm10 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    pm10.Direction = ParameterDirection.Input;
+                    pm10.Value = strHtmlDesc;
+
+                    SqlParameter pm11 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    pm11.Direction = ParameterDirection.Input;
+                    pm11.Value = strFileList;
+
+                    SqlParameter pm13 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    pm13.Direction = ParameterDirection.Output;
+
+                    IDataParameter[] ps = { pm1, pm2, pm3, pm4, pm5, pm6, pm7, pm8, pm9, pm10, pm11, pm13 };
+                    db.RunProcedureNoQuery("sp_EditNews", ps, true);
+
+                    strResult = ps[ps.Length - 1].Value.ToString();
+                    if (strResult == "1")
+                    {
+                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                    }
+                    else
+                    {
+                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                    }
+                    lh.SaveLog("编辑新闻", "编辑新闻", "ID：" + strID +
+                                                                        ";标题：" + strTitle +
+                                                                        ";简介：" + strSummary +
+                                                                        ";作者：" + strAuthor +
+                                                                        ";发布日期：" + strPublishDate +
+                                                                        ";图片视频URL：" + strFileList +
+                                                                        ";HTML静态标题：" + strHtmlTitle +
+                                                                        ";HTML静态关键字：" + strHtmlKey +
+                                                                        ";HTML静态描述：" + strHtmlDesc +
+                                                                        ";用户ID" + strUserID, strUserID);
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("编辑新闻", "ID：" + strID +
+                                                    ";标题：" + strTitle +
+                                                    ";简介：" + strSummary +
+                                                    ";作者：" + strAuthor +
+                                                    ";发布日期：" + strPublishDate +
+                                                    ";图片视频URL：" + strFileList +
+                                                    ";HTML静态标题：" + strHtmlTitle +
+                                                    ";HTML静态关键字：" + strHtmlKey +
+                                                    ";HTML静态描述：" + strHtmlDesc +
+                                                    ";用户ID" + strUserID, ex.ToString());
+            }
+
+            return strResult;
+
+        }
+
+        /// <summary>
+        /// 删除新闻动态
+        /// </summary>
+        /// <param name="strID">新闻动态ID。</param>
+        /// <param name="strAddUser">操作用户。</param>
+        /// <returns>JSON格式结果。</returns>
+        public string DeleteNews(string strID, string strAddUser)
+        {
+            string strResult = "";
+            try
+            {
+                if (uh.CheckUser(strAddUser))
+                {
+                    string strSql = "update News set DelFlag=1,UpdateUser='" + (strAddUser ?? "").Replace("'", "''") + "',UpdateTime=GetDate()  where ID ='" + (strID ?? "").Replace("'", "''") + "'";
+                    int intResult = db.ExecuteSql(strSql);
+                    if (intResult > 0)
+                    {
+                        common.DeleteData(strID);
+                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                    }
+                    else
+                    {
+                        strResult = "系统异常，请联系管理员!";
+                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                    }
+                    lh.SaveLog("新闻", "删除", "ID:" + strID, strAddUser);
+                }
+                else
+                {
+                    strResult = "{\"msg\":\"用户异常，请重新登录!\",\"data\":\"\"}";
+                }
+            }
+            catch (Exception ex)
+            {
+                strResult = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
+                lh.SaveErr("新闻", "ID:" + strID, ex.ToString());
+            }
+
+            return strResult;
+        }     
+    }
+}
