@@ -2,8 +2,6 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using PelviVio.Service;
-using PelviVio.ModelView;
-using PelviVio.Model;
 
 namespace PelviVio.Controllers
 {

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.Http;
 using System.Data.SqlClient;
 using PelviVio.Models;
-using PelviVio.Utility;
 
 namespace PelviVio.Controllers
 

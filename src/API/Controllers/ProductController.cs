@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using PelviVio.GSON;
 using PelviVio.Service;
 
 namespace PelviVio.Controllers
@@ -55,7 +54,7 @@ namespace PelviVio.Controllers
         [HttpPost]
         public string GetProductDetail(dynamic obj)
         {
-            return product.GetProductDetail(Convert.ToString(obj.ProductID), Convert.ToString(obj.UserID));
+            return product.GetProductDetail(Convert.ToString(obj.ProductID));
         }
 
 

@@ -37,7 +37,7 @@ namespace PelviVio.Controllers
             string obj9 = Convert.ToString(obj.HtmlKey);
             string obj10 = Convert.ToString(obj.HtmlDesc);
             string obj11 = Convert.ToString(obj.FileList);
-            return hr.EditHonor(obj1, obj2, obj3, obj4, obj5, obj6,obj7,obj8,obj9,obj10,obj11);
+            return hr.EditHonor(obj1, obj2, obj3, obj4, obj6,obj7,obj8,obj9,obj10,obj11);
         }
 
         [HttpPost]

@@ -1,0 +1,1 @@
+<%@ Application Inherits="PelviVio.WebApiApplication" Language="C#" %>

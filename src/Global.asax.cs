@@ -1,0 +1,21 @@
+using System.IO;
+using System.Web.Hosting;
+using System.Web.Http;
+
+namespace PelviVio
+{
+    /// <summary>
+    /// 站点启动：注册Web API路由，建立上传与静态页面目录
+    /// </summary>
+    public class WebApiApplication : System.Web.HttpApplication
+    {
+        protected void Application_Start()
+        {
+            GlobalConfiguration.Configure(config =>
+            {
+                config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
+            });
+            Directory.CreateDirectory(HostingEnvironment.MapPath("/Upload"));
+        }
+    }
+}
