@@ -47,11 +47,11 @@ namespace PelviVio.Tests
         /// <summary>
         /// 直接执行SQL（准备接口不提供的数据，如过期用户）
         /// </summary>
-        public static void Sql(string sql)
+        public static object Sql(string sql)
         {
             using var conn = new MySqlConnection("Server=127.0.0.1;Port=3407;Database=PelviVio;User ID=root;GuidFormat=None");
             conn.Open();
-            new MySqlCommand(sql, conn).ExecuteNonQuery();
+            return new MySqlCommand(sql, conn).ExecuteScalar();
         }
 
         public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -78,7 +78,7 @@ namespace PelviVio
             cmd.CommandType = isProc ? CommandType.StoredProcedure : CommandType.Text;
             foreach (IDataParameter p in parameters)
             {
-                object value = p.Value is Guid ? p.Value.ToString() : p.Value;
+                object value = p.Value is Guid ? p.Value.ToString().ToUpper() : p.Value;
                 MySqlParameter mp = new MySqlParameter(p.ParameterName, value ?? DBNull.Value);
                 mp.Direction = p.Direction;
                 cmd.Parameters.Add(mp);

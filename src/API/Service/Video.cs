@@ -162,7 +162,7 @@ namespace PelviVio.Service
             {
                 if (uh.CheckUser(strAddUser))
                 {
-                    string sql = "update Video set DelFlag=1,UpdateUser='" + Guid.Parse(strAddUser) + "',UpdateTime=GetDate()  where ID ='" + Guid.Parse(strID) + "'  update FileList set DelFlag = 1, UpdateUser = '" + Guid.Parse(strAddUser) + "', UpdateTime = GetDate() where SourceID = '" + Guid.Parse(strID) + "' ";
+                    string sql = "update Video set DelFlag=1,UpdateUser='" + Guid.Parse(strAddUser) + "',UpdateTime=GetDate()  where ID ='" + Guid.Parse(strID) + "';  update FileList set DelFlag = 1, UpdateUser = '" + Guid.Parse(strAddUser) + "', UpdateTime = GetDate() where SourceID = '" + Guid.Parse(strID) + "' ";
                     int count = db.ExecuteSql(sql);
                     if (count > 0)
                     {
@@ -207,7 +207,7 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
 
-            sql = "select top "+intPageSize+"   * from (select row_number() over(order by  vd.addTime DESC ) as rownumber, fl.ImageUrl,fl2.ImageUrl as VideoUrl,vd.* from Video vd left join FileList fl on vd.ID = fl.SourceID and fl.Flag = 4 left join FileList fl2 on vd.ID = fl2.SourceID and fl2.Flag = 2 where " +strCondition+ " ) a where DelFlag=0 and rownumber > ("+intPageIndex+ "-1)* " + intPageSize+ " order by rownumber  ";
+            sql = "select * from (select row_number() over(order by  vd.addTime DESC ) as rownumber, fl.ImageUrl,fl2.ImageUrl as VideoUrl,vd.* from Video vd left join FileList fl on vd.ID = fl.SourceID and fl.Flag = 4 left join FileList fl2 on vd.ID = fl2.SourceID and fl2.Flag = 2 where " +strCondition+ " ) a where DelFlag=0 and rownumber > ("+intPageIndex+ "-1)* " + intPageSize+ " order by rownumber limit " + intPageSize;
 
             try
             {

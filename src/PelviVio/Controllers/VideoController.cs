@@ -46,7 +46,7 @@ namespace PelviVio.Controllers
             string HtmlKey = Convert.ToString(obj.HtmlKey);
             string HtmlDesc = Convert.ToString(obj.HtmlDesc);
             string FileList = Convert.ToString(obj.FileList);
-            return vi.EditVideo(ID, Title, Summary, UserID, Contents, HtmlTitle, HtmlKey, HtmlDesc, FileList);
+            return vi.EditVideo(ID, Title, Summary, Contents, UserID, HtmlTitle, HtmlKey, HtmlDesc, FileList);
         }
 
         /// <summary>

@@ -277,10 +277,10 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
 
-            strSql = "select top " + intPageSize + "  "+
+            strSql = "select "+
                    " * from (select row_number() over(order by  hn.SortNo asc ) as rownumber, fl.ImageUrl, hn.* from Honor hn left join FileList fl on hn.ID = fl.SourceID and fl.Flag = 1 where hn.DelFlag = 0 and "
                     + strCondition + " ) a where rownumber > (" + intPageIndex + "-1)* " + intPageSize
-                    + " order by rownumber  ";
+                    + " order by rownumber limit " + intPageSize;
 
             try
             {
