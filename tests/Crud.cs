@@ -30,13 +30,16 @@ namespace PelviVio.Tests
 
         public JsonArray List(string condition = "")
         {
-            JsonNode r = Api.Post(Controller + "/Get" + Entity + "List", new { UserID = Api.AdminID, Condition = condition });
+            JsonNode r = Api.Post(Controller + "/Get" + Entity + "List", new { UserID = Api.AdminID, Condition = condition, PageIndex = "1" });
             return (string)r["msg"] == "Y" ? r["data"].AsArray() : new JsonArray();
         }
 
         public JsonNode Row(string name) => List().FirstOrDefault(x => (string)x[Name] == name);
 
         public JsonNode Detail(string id) => Api.Post(Controller + "/Get" + Entity + "Detail", new Dictionary<string, object> { [DetailKey] = id, ["UserID"] = Api.AdminID });
+
+        /// <summary>详细的 data：对象，或只有一行的数组（分公司、产品）</summary>
+        public static JsonNode Data(JsonNode detail) => detail["data"] is JsonArray rows ? rows[0] : detail["data"];
 
         public JsonNode Delete(string id) => Api.Post(Controller + "/Delete" + Entity, new Dictionary<string, object> { [DeleteKey] = id, ["UserID"] = Api.AdminID });
 
@@ -52,13 +55,13 @@ namespace PelviVio.Tests
 
             JsonNode d = Detail(idA);
             Assert.Equal("Y", (string)d["msg"]);
-            Assert.Equal(a, (string)d["data"][Name]);
+            Assert.Equal(a, (string)Data(d)[Name]);
             Assert.Equal("T" + a, (string)d["html"][0]["HtmlTitle"]);
             Assert.Equal("a.jpg", (string)d["file"][0]["ImageUrl"]);
 
             Assert.Equal("Y", (string)Edit(idA, a + "2", "c.jpg", "d.jpg")["msg"]);
             d = Detail(idA);
-            Assert.Equal(a + "2", (string)d["data"][Name]);
+            Assert.Equal(a + "2", (string)Data(d)[Name]);
             Assert.Equal("K" + a + "2", (string)d["html"][0]["HtmlKey"]);
             Assert.Equal(new[] { "c.jpg", "d.jpg" }, d["file"].AsArray().Select(f => (string)f["ImageUrl"]).OrderBy(x => x));
 

@@ -257,14 +257,14 @@ namespace PelviVio.Service
             int PageIndex = Convert.ToInt32(strPageIndex);
             try
             {
-                string strSql = " select top " + PageSize + " * from (" +
+                string strSql = " select * from (" +
                                 " select row_number() over(order by  dt.SortNo asc ) as rownumber, " +
                                 " fl.ImageUrl,rt.Contents,dt.* " +
                                 " from Department dt " +
                                 " left join FileList fl on dt.DeptID = fl.SourceID and Flag = 1 " +
                                 " left join RichText rt on dt.ContentID = rt.ID" +
                                 " where dt.DelFlag = 0 and " + strWhere + ") a " +
-                                " where rownumber > (" + PageIndex + "-1)* " + PageSize + " order by rownumber ";
+                                " where rownumber > (" + PageIndex + "-1)* " + PageSize + " order by rownumber limit " + PageSize;
                 dt = db.ExecuteQuery(strSql);
                 lh.SaveLog("分公司列表DataTable", "查看", "查询条件：" + strWhere.Replace("'", "''"), "00000000-0000-0000-0000-000000000000");
             }

@@ -371,3 +371,220 @@ BEGIN
 END //
 
 DELIMITER ;
+
+-- 产品（课程）、产品类别、讲师、分公司、字典、首页、客户见证；AutoNum 用于静态页面文件名与排序
+CREATE TABLE Product (
+  ProductID CHAR(36) NOT NULL PRIMARY KEY, ProductName NVARCHAR(200), SubName NVARCHAR(100), ProductType NVARCHAR(50),
+  LectorID NVARCHAR(50), ProductStatus NVARCHAR(10), IsHomeShow NVARCHAR(10), MediaTitle NVARCHAR(100), SubTypeID CHAR(36),
+  CoreContentID CHAR(36), ValuePointID CHAR(36), AutoNum INT NOT NULL AUTO_INCREMENT UNIQUE,
+  SortNo INT, AddUser CHAR(36), AddTime DATETIME, UpdateUser CHAR(36), UpdateTime DATETIME, DelFlag INT NOT NULL DEFAULT 0
+);
+CREATE TABLE ProductType (
+  ID CHAR(36) NOT NULL PRIMARY KEY, ParentID CHAR(36), TypeName NVARCHAR(50), AutoNum INT NOT NULL AUTO_INCREMENT UNIQUE
+);
+CREATE TABLE Lector (
+  LectorID CHAR(36) NOT NULL PRIMARY KEY, LectorName NVARCHAR(20), LectorPosition NVARCHAR(50), LectorType CHAR(36),
+  Overview NVARCHAR(2000), LectorCourse NVARCHAR(200), ServiceFirm NVARCHAR(2000), Houor NVARCHAR(500),
+  Professback NVARCHAR(1000), Expansion NVARCHAR(2000), ContentID CHAR(36),
+  SortNo INT, AddUser CHAR(36), AddTime DATETIME, UpdateUser CHAR(36), UpdateTime DATETIME, DelFlag INT NOT NULL DEFAULT 0
+);
+-- 未删除的讲师，照片为 FileList Flag=1 的 ImageUrl
+CREATE VIEW V_Lector AS
+  SELECT lt.*, fl.ImageUrl FROM Lector lt LEFT JOIN FileList fl ON lt.LectorID = fl.SourceID AND fl.Flag = 1 WHERE lt.DelFlag = 0;
+CREATE TABLE Department (
+  DeptID CHAR(36) NOT NULL PRIMARY KEY, DeptName NVARCHAR(50), LeaderName NVARCHAR(50), DeptTel NVARCHAR(50), DeptFax NVARCHAR(50),
+  Address NVARCHAR(100), Signatrue NVARCHAR(50), Exp1 NVARCHAR(50), Exp2 NVARCHAR(50), ContentID CHAR(36),
+  SortNo INT, AddUser CHAR(36), AddTime DATETIME, UpdateUser CHAR(36), UpdateTime DATETIME, DelFlag INT NOT NULL DEFAULT 0
+);
+CREATE TABLE DictType (
+  TypeID CHAR(36) NOT NULL PRIMARY KEY, TypeName NVARCHAR(50), DelFlag INT NOT NULL DEFAULT 0
+);
+-- IsExpire：1 为有效
+CREATE TABLE Dict (
+  DictID CHAR(36) NOT NULL PRIMARY KEY, DictName NVARCHAR(50), DictTypeID CHAR(36), DictDesc NVARCHAR(250),
+  IsExpire INT NOT NULL DEFAULT 1, AutoNum INT NOT NULL AUTO_INCREMENT UNIQUE,
+  SortNo INT, AddUser CHAR(36), AddTime DATETIME, UpdateUser CHAR(36), UpdateTime DATETIME, DelFlag INT NOT NULL DEFAULT 0
+);
+CREATE TABLE Home (
+  ID CHAR(36) NOT NULL PRIMARY KEY, ProductID CHAR(36), DescID CHAR(36), BgColor NVARCHAR(50), FontColor NVARCHAR(50),
+  MoreColor NVARCHAR(50), Exp1 NVARCHAR(50), Exp2 NVARCHAR(50), Exp3 NVARCHAR(50),
+  SortNo INT, AddUser CHAR(36), AddTime DATETIME, UpdateUser CHAR(36), UpdateTime DATETIME, DelFlag INT NOT NULL DEFAULT 0
+);
+CREATE TABLE Witness (
+  ID CHAR(36) NOT NULL PRIMARY KEY, CustomerName NVARCHAR(100), Name NVARCHAR(100), Title NVARCHAR(100), Summary NVARCHAR(250),
+  Area NVARCHAR(250), Trade NVARCHAR(250), Cource NVARCHAR(250), Remark NVARCHAR(250), TypeID CHAR(36), ProductID CHAR(36),
+  SortNo INT, AddUser CHAR(36), AddTime DATETIME, UpdateUser CHAR(36), UpdateTime DATETIME, DelFlag INT NOT NULL DEFAULT 0
+);
+
+DELIMITER //
+
+-- 分页查询：IsReCount=1 时第一个结果集为 Total（符合 StrWhere 的行数）；随后为第 PageIndex 页（从1起，0 同 1）
+CREATE PROCEDURE UP_QuickSearch(IN TblName VARCHAR(255), IN PrimaryKey VARCHAR(20), IN OrderBy VARCHAR(200),
+  IN FldNames VARCHAR(1000), IN PageSize INT, IN PageIndex INT, IN IsReCount INT, IN StrWhere VARCHAR(5000))
+BEGIN
+  DECLARE w VARCHAR(5000) DEFAULT IF(IFNULL(StrWhere, '') = '', '1=1', StrWhere);
+  IF IsReCount = 1 THEN
+    SET @sql = CONCAT('SELECT COUNT(*) AS Total FROM ', TblName, ' WHERE ', w);
+    PREPARE st FROM @sql; EXECUTE st; DEALLOCATE PREPARE st;
+  END IF;
+  SET @sql = CONCAT('SELECT ', FldNames, ' FROM ', TblName, ' WHERE ', w, ' ORDER BY ', OrderBy, ', ', PrimaryKey,
+    ' LIMIT ', PageSize, ' OFFSET ', GREATEST(PageIndex - 1, 0) * PageSize);
+  PREPARE st FROM @sql; EXECUTE st; DEALLOCATE PREPARE st;
+END //
+
+-- 编辑产品：核心内容、价值点各存一条富文本，ID记入 CoreContentID、ValuePointID
+CREATE PROCEDURE sp_EditProduct(
+  IN ProductID CHAR(36), IN ProductName NVARCHAR(200), IN ProductType NVARCHAR(50),
+  IN LectorID NVARCHAR(50), IN CoreContent LONGTEXT, IN ValuePoint LONGTEXT,
+  IN ProductStatus NVARCHAR(10), IN UserID CHAR(36), IN Contents LONGTEXT, IN SubName NVARCHAR(100),
+  IN IsHomeShow NVARCHAR(10), IN MediaTitle NVARCHAR(100), IN SubTypeID CHAR(36),
+  IN FileList NVARCHAR(2000), IN HtmlTitle NVARCHAR(100), IN HtmlKey NVARCHAR(100),
+  IN HtmlDesc NVARCHAR(200), OUT ReturnValue NVARCHAR(500))
+BEGIN
+  DECLARE rid CHAR(36);
+  DECLARE sn INT;
+  DECLARE cid, vid CHAR(36);
+  SET cid = (SELECT t.CoreContentID FROM Product t WHERE t.ProductID = ProductID);
+  SET vid = (SELECT t.ValuePointID FROM Product t WHERE t.ProductID = ProductID);
+  CALL sp_SaveRichText(NULL, CoreContent, cid);
+  CALL sp_SaveRichText(NULL, ValuePoint, vid);
+  IF ProductID = '00000000-0000-0000-0000-000000000000' THEN
+    SET ProductID = UPPER(UUID());
+    SET sn = (SELECT IFNULL(MAX(t.SortNo), 0) + 1 FROM Product t);
+    INSERT INTO Product(ProductID, ProductName, ProductType, LectorID, ProductStatus, SubName, IsHomeShow, MediaTitle, SubTypeID, CoreContentID, ValuePointID, SortNo, AddUser, AddTime, DelFlag)
+    VALUES (ProductID, ProductName, ProductType, LectorID, ProductStatus, SubName, IsHomeShow, MediaTitle, SubTypeID, cid, vid, sn, UserID, NOW(), 0);
+  ELSE
+    UPDATE Product t SET t.ProductName = ProductName, t.ProductType = ProductType, t.LectorID = LectorID, t.ProductStatus = ProductStatus, t.SubName = SubName, t.IsHomeShow = IsHomeShow, t.MediaTitle = MediaTitle, t.SubTypeID = SubTypeID, t.CoreContentID = cid, t.ValuePointID = vid, t.UpdateUser = UserID, t.UpdateTime = NOW()
+    WHERE t.ProductID = ProductID;
+  END IF;
+  CALL sp_SaveRichText(ProductID, Contents, rid);
+  CALL sp_SaveHtmlKey(ProductID, 'Product', HtmlTitle, HtmlKey, HtmlDesc);
+  CALL sp_SaveFileList(ProductID, UserID, FileList);
+  SET ReturnValue = '1';
+END //
+
+-- 编辑讲师：富文本ID记入 ContentID
+CREATE PROCEDURE sp_EditLector(
+  IN LectorID CHAR(36), IN LectorName NVARCHAR(20), IN LectorType CHAR(36), IN Overview NVARCHAR(2000),
+  IN LectorCourse NVARCHAR(200), IN ServiceFirm NVARCHAR(2000), IN Houor NVARCHAR(500),
+  IN Professback NVARCHAR(1000), IN Expansion NVARCHAR(2000), IN UserID CHAR(36),
+  IN HtmlTitle NVARCHAR(100), IN HtmlKey NVARCHAR(100), IN HtmlDesc NVARCHAR(200), IN Contents LONGTEXT,
+  IN LectorPosition NVARCHAR(50), IN FileList NVARCHAR(2000), OUT ReturnValue NVARCHAR(500))
+BEGIN
+  DECLARE rid CHAR(36);
+  DECLARE sn INT;
+  IF LectorID = '00000000-0000-0000-0000-000000000000' THEN
+    SET LectorID = UPPER(UUID());
+    SET sn = (SELECT IFNULL(MAX(t.SortNo), 0) + 1 FROM Lector t);
+    INSERT INTO Lector(LectorID, LectorName, LectorType, Overview, LectorCourse, ServiceFirm, Houor, Professback, Expansion, LectorPosition, SortNo, AddUser, AddTime, DelFlag)
+    VALUES (LectorID, LectorName, LectorType, Overview, LectorCourse, ServiceFirm, Houor, Professback, Expansion, LectorPosition, sn, UserID, NOW(), 0);
+  ELSE
+    UPDATE Lector t SET t.LectorName = LectorName, t.LectorType = LectorType, t.Overview = Overview, t.LectorCourse = LectorCourse, t.ServiceFirm = ServiceFirm, t.Houor = Houor, t.Professback = Professback, t.Expansion = Expansion, t.LectorPosition = LectorPosition, t.UpdateUser = UserID, t.UpdateTime = NOW()
+    WHERE t.LectorID = LectorID;
+  END IF;
+  CALL sp_SaveRichText(LectorID, Contents, rid);
+  UPDATE Lector t SET t.ContentID = rid WHERE t.LectorID = LectorID;
+  CALL sp_SaveHtmlKey(LectorID, 'Lector', HtmlTitle, HtmlKey, HtmlDesc);
+  CALL sp_SaveFileList(LectorID, UserID, FileList);
+  SET ReturnValue = '1';
+END //
+
+-- 编辑分公司：富文本ID记入 ContentID
+CREATE PROCEDURE sp_EditDepartment(
+  IN DeptID CHAR(36), IN DeptName NVARCHAR(50), IN LeaderName NVARCHAR(50), IN DeptTel NVARCHAR(50),
+  IN DeptFax NVARCHAR(50), IN Address NVARCHAR(100), IN UserID CHAR(36), IN Contents LONGTEXT,
+  IN Signatrue NVARCHAR(50), IN Exp1 NVARCHAR(50), IN Exp2 NVARCHAR(50), IN HtmlTitle NVARCHAR(100),
+  IN HtmlKey NVARCHAR(100), IN HtmlDesc NVARCHAR(200), IN FileList NVARCHAR(2000),
+  OUT ReturnValue NVARCHAR(500))
+BEGIN
+  DECLARE rid CHAR(36);
+  DECLARE sn INT;
+  IF DeptID = '00000000-0000-0000-0000-000000000000' THEN
+    SET DeptID = UPPER(UUID());
+    SET sn = (SELECT IFNULL(MAX(t.SortNo), 0) + 1 FROM Department t);
+    INSERT INTO Department(DeptID, DeptName, LeaderName, DeptTel, DeptFax, Address, Signatrue, Exp1, Exp2, SortNo, AddUser, AddTime, DelFlag)
+    VALUES (DeptID, DeptName, LeaderName, DeptTel, DeptFax, Address, Signatrue, Exp1, Exp2, sn, UserID, NOW(), 0);
+  ELSE
+    UPDATE Department t SET t.DeptName = DeptName, t.LeaderName = LeaderName, t.DeptTel = DeptTel, t.DeptFax = DeptFax, t.Address = Address, t.Signatrue = Signatrue, t.Exp1 = Exp1, t.Exp2 = Exp2, t.UpdateUser = UserID, t.UpdateTime = NOW()
+    WHERE t.DeptID = DeptID;
+  END IF;
+  CALL sp_SaveRichText(DeptID, Contents, rid);
+  UPDATE Department t SET t.ContentID = rid WHERE t.DeptID = DeptID;
+  CALL sp_SaveHtmlKey(DeptID, 'Department', HtmlTitle, HtmlKey, HtmlDesc);
+  CALL sp_SaveFileList(DeptID, UserID, FileList);
+  SET ReturnValue = '1';
+END //
+
+-- 编辑字典：IsExpire 为JSON中的文本（true、1 为有效）
+CREATE PROCEDURE sp_EditDict(
+  IN DictID CHAR(36), IN DictName NVARCHAR(50), IN DictTypeID CHAR(36), IN DictDesc NVARCHAR(250),
+  IN IsExpire NVARCHAR(10), IN FileList NVARCHAR(2000), IN UserID CHAR(36), IN HtmlTitle NVARCHAR(100),
+  IN HtmlKey NVARCHAR(100), IN HtmlDesc NVARCHAR(200), OUT ReturnValue NVARCHAR(500))
+BEGIN
+  DECLARE rid CHAR(36);
+  DECLARE sn INT;
+  IF DictID = '00000000-0000-0000-0000-000000000000' THEN
+    SET DictID = UPPER(UUID());
+    SET sn = (SELECT IFNULL(MAX(t.SortNo), 0) + 1 FROM Dict t);
+    INSERT INTO Dict(DictID, DictName, DictTypeID, DictDesc, IsExpire, SortNo, AddUser, AddTime, DelFlag)
+    VALUES (DictID, DictName, DictTypeID, DictDesc, IF(LOWER(IsExpire) IN ('true', '1'), 1, 0), sn, UserID, NOW(), 0);
+  ELSE
+    UPDATE Dict t SET t.DictName = DictName, t.DictTypeID = DictTypeID, t.DictDesc = DictDesc, t.IsExpire = IF(LOWER(IsExpire) IN ('true', '1'), 1, 0), t.UpdateUser = UserID, t.UpdateTime = NOW()
+    WHERE t.DictID = DictID;
+  END IF;
+  CALL sp_SaveHtmlKey(DictID, 'Dict', HtmlTitle, HtmlKey, HtmlDesc);
+  CALL sp_SaveFileList(DictID, UserID, FileList);
+  SET ReturnValue = '1';
+END //
+
+-- 编辑首页：描述存为富文本，ID记入 DescID
+CREATE PROCEDURE sp_EditHome(
+  IN ID CHAR(36), IN ProductID CHAR(36), IN `Desc` LONGTEXT, IN BgColor NVARCHAR(50),
+  IN FontColor NVARCHAR(50), IN MoreColor NVARCHAR(50), IN Exp1 NVARCHAR(50), IN Exp2 NVARCHAR(50),
+  IN Exp3 NVARCHAR(50), IN UserID CHAR(36), IN HtmlTitle NVARCHAR(100), IN HtmlKey NVARCHAR(100),
+  IN HtmlDesc NVARCHAR(200), IN FileList NVARCHAR(2000), OUT ReturnValue NVARCHAR(500))
+BEGIN
+  DECLARE rid CHAR(36);
+  DECLARE sn INT;
+  IF ID = '00000000-0000-0000-0000-000000000000' THEN
+    SET ID = UPPER(UUID());
+    SET sn = (SELECT IFNULL(MAX(t.SortNo), 0) + 1 FROM Home t);
+    INSERT INTO Home(ID, ProductID, BgColor, FontColor, MoreColor, Exp1, Exp2, Exp3, SortNo, AddUser, AddTime, DelFlag)
+    VALUES (ID, ProductID, BgColor, FontColor, MoreColor, Exp1, Exp2, Exp3, sn, UserID, NOW(), 0);
+  ELSE
+    UPDATE Home t SET t.ProductID = ProductID, t.BgColor = BgColor, t.FontColor = FontColor, t.MoreColor = MoreColor, t.Exp1 = Exp1, t.Exp2 = Exp2, t.Exp3 = Exp3, t.UpdateUser = UserID, t.UpdateTime = NOW()
+    WHERE t.ID = ID;
+  END IF;
+  CALL sp_SaveRichText(ID, `Desc`, rid);
+  UPDATE Home t SET t.DescID = rid WHERE t.ID = ID;
+  CALL sp_SaveHtmlKey(ID, 'Home', HtmlTitle, HtmlKey, HtmlDesc);
+  CALL sp_SaveFileList(ID, UserID, FileList);
+  SET ReturnValue = '1';
+END //
+
+-- 编辑客户见证（图片区）
+CREATE PROCEDURE sp_EditWitness(
+  IN ID CHAR(36), IN CustomerName NVARCHAR(100), IN Name NVARCHAR(100), IN Title NVARCHAR(100),
+  IN Summary NVARCHAR(250), IN Area NVARCHAR(250), IN Trade NVARCHAR(250), IN Cource NVARCHAR(250),
+  IN Remark NVARCHAR(250), IN UserID CHAR(36), IN Contents LONGTEXT, IN HtmlTitle NVARCHAR(100),
+  IN HtmlKey NVARCHAR(100), IN HtmlDesc NVARCHAR(200), IN FileList NVARCHAR(2000), IN TypeID CHAR(36),
+  IN ProductID CHAR(36), OUT ReturnValue NVARCHAR(500))
+BEGIN
+  DECLARE rid CHAR(36);
+  DECLARE sn INT;
+  IF ID = '00000000-0000-0000-0000-000000000000' THEN
+    SET ID = UPPER(UUID());
+    SET sn = (SELECT IFNULL(MAX(t.SortNo), 0) + 1 FROM Witness t);
+    INSERT INTO Witness(ID, CustomerName, Name, Title, Summary, Area, Trade, Cource, Remark, TypeID, ProductID, SortNo, AddUser, AddTime, DelFlag)
+    VALUES (ID, CustomerName, Name, Title, Summary, Area, Trade, Cource, Remark, TypeID, ProductID, sn, UserID, NOW(), 0);
+  ELSE
+    UPDATE Witness t SET t.CustomerName = CustomerName, t.Name = Name, t.Title = Title, t.Summary = Summary, t.Area = Area, t.Trade = Trade, t.Cource = Cource, t.Remark = Remark, t.TypeID = TypeID, t.ProductID = ProductID, t.UpdateUser = UserID, t.UpdateTime = NOW()
+    WHERE t.ID = ID;
+  END IF;
+  CALL sp_SaveRichText(ID, Contents, rid);
+  CALL sp_SaveHtmlKey(ID, 'Witness', HtmlTitle, HtmlKey, HtmlDesc);
+  CALL sp_SaveFileList(ID, UserID, FileList);
+  SET ReturnValue = '1';
+END //
+
+DELIMITER ;

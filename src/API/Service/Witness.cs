@@ -193,7 +193,7 @@ namespace PelviVio.Service
             {
                 if (uh.CheckUser(strAddUser))
                 {
-                    string sql = "update Witness set DelFlag=1,UpdateUser='" + Guid.Parse(strAddUser) + "',UpdateTime=GetDate()  where ID ='" + Guid.Parse(strID) + "' update FileList set DelFlag = 1, UpdateUser = '" + Guid.Parse(strAddUser) + "', UpdateTime = GetDate() where SourceID = '" + Guid.Parse(strID) + "' ";
+                    string sql = "update Witness set DelFlag=1,UpdateUser='" + Guid.Parse(strAddUser) + "',UpdateTime=GetDate()  where ID ='" + Guid.Parse(strID) + "'; update FileList set DelFlag = 1, UpdateUser = '" + Guid.Parse(strAddUser) + "', UpdateTime = GetDate() where SourceID = '" + Guid.Parse(strID) + "' ";
                     int count = db.ExecuteSql(sql);
                     if (count > 0)
                     {
@@ -238,7 +238,7 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
 
-            sql = "select top "+intPageSize+"   * from (select row_number() over(order by  dt.SortNo asc ) as rownumber,fl.ImageUrl, dt.* from Dict dt left join FileList fl on dt.DictID = fl.SourceID  and fl.Flag = 1 where dt.DelFlag=0 and IsExpire=1 and dt.DictTypeID = 'A46B6731-B1D4-4347-86D7-84F0B7321964' and " +strCondition+ ") A where rownumber > ("+intPageIndex+ "-1)* " + intPageSize + " order by rownumber  ";
+            sql = "select * from (select row_number() over(order by  dt.SortNo asc ) as rownumber,fl.ImageUrl, dt.* from Dict dt left join FileList fl on dt.DictID = fl.SourceID  and fl.Flag = 1 where dt.DelFlag=0 and IsExpire=1 and dt.DictTypeID = 'A46B6731-B1D4-4347-86D7-84F0B7321964' and " +strCondition+ ") A where rownumber > ("+intPageIndex+ "-1)* " + intPageSize + " order by rownumber limit " + intPageSize;
 
             try
             {
@@ -281,7 +281,7 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
 
-            sql = "select top " + intPageSize + "   * from (select row_number() over(order by  ws.addTime DESC ) as rownumber, fl.ImageUrl,dt.DictName as TypeName,ws.*  from Witness ws left join FileList fl on ws.ID = fl.SourceID and fl.Flag = 1 left join Dict dt on ws.TypeID = dt.DictID  where ws.DelFlag = 0 and DictTypeID='A46B6731-B1D4-4347-86D7-84F0B7321964' and " + strCondition + " )A where rownumber > (" + intPageIndex + "-1)* " + intPageSize + " order by rownumber  ";
+            sql = "select * from (select row_number() over(order by  ws.addTime DESC ) as rownumber, fl.ImageUrl,dt.DictName as TypeName,ws.*  from Witness ws left join FileList fl on ws.ID = fl.SourceID and fl.Flag = 1 left join Dict dt on ws.TypeID = dt.DictID  where ws.DelFlag = 0 and DictTypeID='A46B6731-B1D4-4347-86D7-84F0B7321964' and " + strCondition + " )A where rownumber > (" + intPageIndex + "-1)* " + intPageSize + " order by rownumber limit " + intPageSize;
 
             try
             {

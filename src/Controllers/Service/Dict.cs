@@ -91,7 +91,7 @@ namespace PelviVio.Service
                 {
 
                     string strSql = "select "
-                    + " row_number() over(order by  DictTypeID asc,sortNo asc) as No,dt.TypeName, *, (case when IsExpire=1 then '是' else '否' end) as IsExpires from Dict dict left join "
+                    + " row_number() over(order by  DictTypeID asc,sortNo asc) as No,dt.TypeName, dict.*, (case when IsExpire=1 then '是' else '否' end) as IsExpires from Dict dict left join "
                     + "DictType dt on dict.DictTypeID = dt.TypeID where dict.DelFlag = 0 and  " + strWhere + " order by"
                     + "[No] asc";
 

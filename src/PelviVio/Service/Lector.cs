@@ -29,7 +29,7 @@ namespace PelviVio.Service
             {
                 strCondition = " 1=1 ";
             }
-            string strSql = "select row_number() over(order by  SortNo ) as No,* from V_Lector where "
+            string strSql = "select row_number() over(order by  SortNo ) as No,V_Lector.* from V_Lector where "
                             + strCondition
                             + "  order by No";
             try
@@ -324,10 +324,10 @@ namespace PelviVio.Service
             int intCurrentPageIndex = Convert.ToInt32(strPageIndex);
             try
             {
-                string strsql = "select top "+intPageSize+" * " +
+                string strsql = "select * " +
                    " from (select row_number() over(order by  lt.SortNo asc ) as rownumber,rt.Contents,lt.* from V_Lector lt left join RichText rt on lt.ContentID = rt.ID where "
                     + strWhere + ")a  where rownumber > (" + intCurrentPageIndex + "-1)* " + intPageSize
-                    + " order by rownumber ";
+                    + " order by rownumber limit " + intPageSize;
                 dt = db.ExecuteQuery(strsql);
                 lh.SaveLog("讲师列表DataTable", "查看", "查询条件：" + strWhere.Replace("'", "''"), System.Guid.Empty.ToString());
             }

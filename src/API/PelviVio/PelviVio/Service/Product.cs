@@ -394,7 +394,7 @@ namespace PelviVio.Service
 
 
             string sql = "select row_number() over(order by  pd.SortNo ) as No,pd.ProductID,pd.ProductName,pd.SubName,dt.DictName as ProductTypeName,pd.LectorID, fl.ImageUrl,pd.ProductStatus,su.Name as AddUser,pd.AddTime"
-				+",lector.LectorName+'（'+lector.LectorPosition+'）' as LectorName, lector.LectorPhoto "					
+				+",lector.LectorName||'（'||lector.LectorPosition||'）' as LectorName, lector.LectorPhoto "					
 				+",pd.CoreContentID,pd.ValuePointID,pd.AutoNum "
                             + " from Product pd LEFT join SysUser su on pd.AddUser = su.UserID LEFT JOIN Dict dt ON pd.ProductType = dt.DictID left join FileList fl on pd.ProductID = fl.SourceID and fl.Flag = 1 "
 				+"left join (select ft.ImageUrl as LectorPhoto, lt.* from Lector lt left join FileList ft on lt.LectorID = ft.SourceID) lector "
@@ -447,8 +447,8 @@ namespace PelviVio.Service
                                     + " left join ProductType pt2 on pt.ParentID = pt2.ID "
                                     + " left join ProductType pt3 on pt2.ParentID = pt3.ID "
                                     + " where pt3.ID = '" + SqlValue(strProductTypeID) + "')" 
-                                    + " select top 5 pt.ProductID, pt.ProductName, fl.* from Product pt inner join Witness wn on pt.ProductID = wn.ProductID "
-	                                    + " inner join FileList fl on wn.ID = fl.SourceID and fl.Flag = 1 where SubTypeID in (select ID from ProductTypeList) order by wn.AddTime desc";
+                                    + " select pt.ProductID, pt.ProductName, fl.* from Product pt inner join Witness wn on pt.ProductID = wn.ProductID "
+	                                    + " inner join FileList fl on wn.ID = fl.SourceID and fl.Flag = 1 where SubTypeID in (select ID from ProductTypeList) order by wn.AddTime desc limit 5";
 
 
             
