@@ -10,3 +10,7 @@ INSERT INTO Dict(DictID, DictName, DictTypeID, DictDesc, IsExpire, SortNo, AddTi
   ('3A4FED55-81BA-459D-B7FD-4C49DF63F033', '活动图片集', 'A46B6731-B1D4-4347-86D7-84F0B7321964', '', 1, 1, NOW(), 0);
 INSERT INTO Department(DeptID, DeptName, SortNo, AddTime, DelFlag) VALUES
   ('E810F31E-BCE9-4714-94D2-EB6C085D62A5', '总公司', 1, NOW(), 0);
+
+-- 静态页面默认标题、关键字、描述（WebHtmlKey.GetWebHtmlKeyList 找不到时使用）
+INSERT INTO WebHtmlKey(ID, SourceID, TableName, IsList, HtmlTitle, HtmlKey, HtmlDesc, DelFlag) VALUES
+  ('C0A80101-0000-4000-8000-000000000001', NULL, '', 'True', 'PelviVio', 'PelviVio', 'PelviVio', 0);
