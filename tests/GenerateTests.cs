@@ -79,6 +79,8 @@ namespace PelviVio.Tests
                 ["FileList"] = new object[] { new[] { "4", "封面", "c.jpg", "vcover.jpg", "" }, new[] { "2", "视频", "v.mp4", "movie.mp4", "" } }
             };
             Assert.Equal("Y", (string)Api.Post("Video/EditVideo", body)["msg"]);
+            // 列表按 AddTime 倒序（精确到秒）：让其他视频更早，这一条确定在第一页
+            Api.Sql("update Video set AddTime = AddTime - interval 1 day where Title <> '" + title + "'");
             Generate("CaseLibraryList");
             PagesContain("caseLibrary/caseLibrary.html", title, "/Upload/vcover.jpg", "/Upload/movie.mp4", "活动图片集");
             Generate("Video");
