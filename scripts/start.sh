@@ -19,7 +19,7 @@ if [ ! -d "$db/mysql" ]; then
   new_db=1
 fi
 mariadbd --user=root --datadir="$db" --socket="$db/mysql.sock" --port=3407 --bind-address=127.0.0.1 \
-  --lower-case-table-names=1 --sql-mode=MSSQL --character-set-server=utf8mb4 --collation-server=utf8mb4_general_ci \
+  --lower-case-table-names=1 --sql-mode=MSSQL,NO_BACKSLASH_ESCAPES --character-set-server=utf8mb4 --collation-server=utf8mb4_general_ci \
   --pid-file="$run/mariadb.pid" >"$run/mariadb.log" 2>&1 &
 for i in $(seq 60); do sql -e 'select 1' >/dev/null 2>&1 && break; sleep 1; done
 if [ $new_db = 1 ]; then

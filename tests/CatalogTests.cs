@@ -113,6 +113,7 @@ namespace PelviVio.Tests
 
             JsonNode byDict = Api.Get("Witness/GetWitnessListByJosn?dictID=" + ActivityPhotosID);
             Assert.Contains(byDict["data"].AsArray(), w => (string)w["ImageUrl"] == "w.jpg" && (string)w["TypeName"] == "活动图片集");
+            Assert.Equal("没有找到数据!", (string)Api.Get("Witness/GetWitnessListByJosn?dictID=" + System.Uri.EscapeDataString("a\\"))["msg"]);
         }
 
         [Fact]

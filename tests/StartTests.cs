@@ -26,6 +26,7 @@ namespace PelviVio.Tests
         public void WrongPasswordAndExpiredAccountsAreRefused()
         {
             Assert.Equal("用户名或密码不正确!", (string)Login("admin", "wrong")["msg"]);
+            Assert.Equal("用户名或密码不正确!", (string)Login("admin\\", "admin123")["msg"]);
             Api.Sql("delete from SysUser where LoginName in ('expired1','expired2');" +
                     "insert into SysUser values ('" + System.Guid.NewGuid() + "','过期','expired1',upper(md5('pw')),0,'2000-01-01')," +
                     "('" + System.Guid.NewGuid() + "','停用','expired2',upper(md5('pw')),1,'2099-01-01')");
@@ -43,6 +44,12 @@ namespace PelviVio.Tests
             Assert.Equal("photo.jpg", names[1]);
             Assert.EndsWith(".jpg", names[0]);
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(Api.SiteRoot, "Upload", names[0])));
+
+            // 上传目录只返回文件本身，.aspx 不被执行
+            form = new MultipartFormDataContent();
+            form.Add(new StringContent("<%-- 注释 --%>note"), "file", "note.aspx");
+            string saved = Api.Http.PostAsync("api/UploadFile/UploadFile", form).Result.Content.ReadAsStringAsync().Result.Trim('"').Split(',')[0];
+            Assert.Equal("<%-- 注释 --%>note", Api.Http.GetStringAsync("Upload/" + saved).Result);
         }
 
         [Fact]
