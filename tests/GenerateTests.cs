@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -151,6 +152,15 @@ namespace PelviVio.Tests
         }
 
         [Fact]
+        public void AllAnswersFalseWhenAnEarlyPageFails()
+        {
+            string template = Path.Combine(Api.SiteRoot, "WebTemplate", "index.html");
+            File.Move(template, template + ".off");
+            try { Assert.Equal("false", Api.Post("Generate/GenerateHtml", new { UserID = Api.AdminID, Type = "All" }).ToJsonString()); }
+            finally { File.Move(template + ".off", template); }
+        }
+
+        [Fact]
         public void ListsSplitAcrossSeveralFiles()
         {
             JsonNode type = Dict(CatalogTests.LectorTypeID, Api.Unique("分页"), "t.jpg");
@@ -165,9 +175,16 @@ namespace PelviVio.Tests
             var videos = new Crud("Video") { Fields = { ["Summary"] = "v" } };
             int total = System.Convert.ToInt32(Api.Sql("select count(*) from Video where DelFlag=0"));
             for (int i = total; i < 13; i++) Store(videos, Api.Unique("V"));
+            // 已删除的视频排在最前，其余 AddTime 各差一分钟：删除的不占位，每个视频只在一页上
+            string gone = Store(videos, Api.Unique("V"));
+            Assert.Equal("Y", (string)videos.Delete(gone)["msg"]);
+            Api.Sql("update Video set AddTime = now() + interval 1 day where ID = '" + gone + "'; update Video v join (select ID, row_number() over(order by AddTime desc, ID) n from Video) r on v.ID = r.ID set v.AddTime = v.AddTime - interval r.n minute where v.ID <> '" + gone + "'");
             Generate("Video");
             PagesContain("caseLibrary/caseVideo.html", "<a class='active' href='caseVideo.html'>1</a>", "href='caseVideo1.html'>2</a>");
             PagesContain("caseLibrary/caseVideo1.html", "href='caseVideo.html'>«</a>", "<a class='active' href='caseVideo1.html'>2</a>");
+            var titles = Directory.GetFiles(Path.Combine(Api.SiteRoot, "Html", "Web", "caseLibrary"), "caseVideo*.html")
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), "<div class='item-title'>(.*?)</div>").Select(m => m.Groups[1].Value)).ToList();
+            Assert.Equal(titles.Distinct().Count(), titles.Count);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace PelviVio.Service
             }
 
             string strReturn;
-            string sql = "select row_number() over(order by  vi.SortNo ) as No,su.Name as AddName,vi.* from Video vi left join SysUser su on vi.addUser = su.UserID where vi.DelFlag=0 and " + strCondition + " order by No";
+            string sql = "select row_number() over(order by  vi.SortNo ) as No,su.Name as AddName,vi.* from Video vi left join SysUser su on vi.addUser = su.UserID where vi.DelFlag=0 and (" + strCondition + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))
@@ -207,7 +207,7 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
 
-            sql = "select * from (select row_number() over(order by  vd.addTime DESC ) as rownumber, fl.ImageUrl,fl2.ImageUrl as VideoUrl,vd.* from Video vd left join FileList fl on vd.ID = fl.SourceID and fl.Flag = 4 left join FileList fl2 on vd.ID = fl2.SourceID and fl2.Flag = 2 where " +strCondition+ " ) a where DelFlag=0 and rownumber > ("+intPageIndex+ "-1)* " + intPageSize+ " order by rownumber limit " + intPageSize;
+            sql = "select * from (select row_number() over(order by  vd.addTime DESC ) as rownumber, fl.ImageUrl,fl2.ImageUrl as VideoUrl,vd.* from Video vd left join FileList fl on vd.ID = fl.SourceID and fl.Flag = 4 left join FileList fl2 on vd.ID = fl2.SourceID and fl2.Flag = 2 where vd.DelFlag=0 and " +strCondition+ " ) a where rownumber > ("+intPageIndex+ "-1)* " + intPageSize+ " order by rownumber limit " + intPageSize;
 
             try
             {
