@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -18,7 +19,19 @@ namespace PelviVio.Tests
             Assert.Equal(12.5m, (decimal)c.Detail(id)["data"]["Price"]);
         }
 
-        [Fact] public void Activity() => Dated("Activity").Cycle();
+        [Fact]
+        public void Activity()
+        {
+            var c = Dated("Activity");
+            c.Cycle();
+            // 条件里的 or 不越过删除标记
+            string kept = Api.Unique("A"), gone = Api.Unique("B");
+            c.Edit("", kept);
+            c.Edit("", gone);
+            c.Delete((string)c.Row(gone)["ID"]);
+            Assert.Equal(kept, (string)c.List("Title='" + kept + "' or Title='" + gone + "'").Single()["Title"]);
+        }
+
         [Fact] public void CeoMessage() => Dated("CeoMessage").Cycle();
         [Fact] public void Summary() => Dated("Summary").Cycle();
         [Fact] public void Honor() => Dated("Honor").Cycle();

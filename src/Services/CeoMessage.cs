@@ -29,7 +29,7 @@ namespace PelviVio.Service
                             "su.Name as AddName,at.* " +
                             "from CeoMessage at " +
                             "left join SysUser su on at.addUser = su.UserID " +
-                            " where at.DelFlag=0 and " + strCondition + " order by No";
+                            " where at.DelFlag=0 and (" + strCondition + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))

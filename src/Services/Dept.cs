@@ -28,7 +28,7 @@ namespace PelviVio.Service
             string strString;
             string strSql = " select row_number() over(order by  dt.SortNo ) as No," +
                             "fl.ImageUrl as LeaderPhoto, su.Name as AddUser,dt.*  from Department dt LEFT join SysUser su " +
-                            " on dt.AddUser = su.UserID left join FileList fl on dt.DeptID = fl.SourceID and fl.Flag=1 Where dt.DelFlag=0 and " + strCondition + " " +
+                            " on dt.AddUser = su.UserID left join FileList fl on dt.DeptID = fl.SourceID and fl.Flag=1 Where dt.DelFlag=0 and (" + strCondition + ") " +
                             " order by No";
             try
             {

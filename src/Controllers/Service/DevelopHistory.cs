@@ -23,7 +23,7 @@ namespace PelviVio.Service
             string sql = "select row_number() over(order by  SortNo ) as No,"
                 + "su.Name as AddName,dh.* from DevelopHistory dh left join "
                 + "SysUser su on dh.addUser = su.UserID "
-                + " where dh.DelFlag=0 and " + strCondition + " order by No";
+                + " where dh.DelFlag=0 and (" + strCondition + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))

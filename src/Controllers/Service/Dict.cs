@@ -27,7 +27,7 @@ namespace PelviVio.Service
                 string strSql = "select "
                  + "fl.ImageUrl,fl.FileName,dt.* from Dict dt "
                  + "left join FileList fl on dt.DictID = fl.SourceID and fl.Flag = 1 "
-                 + "where dt.DelFlag=0 and IsExpire=1 and " + strWhere + " order by "
+                 + "where dt.DelFlag=0 and IsExpire=1 and (" + strWhere + ") order by "
                  + "[sortno] asc";
 
                 dt = db.ExecuteQuery(strSql);
@@ -92,7 +92,7 @@ namespace PelviVio.Service
 
                     string strSql = "select "
                     + " row_number() over(order by  DictTypeID asc,sortNo asc) as No,dt.TypeName, dict.*, (case when IsExpire=1 then '是' else '否' end) as IsExpires from Dict dict left join "
-                    + "DictType dt on dict.DictTypeID = dt.TypeID where dict.DelFlag = 0 and  " + strWhere + " order by"
+                    + "DictType dt on dict.DictTypeID = dt.TypeID where dict.DelFlag = 0 and  (" + strWhere + ") order by"
                     + "[No] asc";
 
                     DataTable dt = db.ExecuteQuery(strSql);

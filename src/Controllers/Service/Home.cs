@@ -26,7 +26,7 @@ namespace PelviVio.Service
                 + "SysUser su on at.addUser = su.UserID "
                 + " left join FileList fl on at.ID = fl.SourceID and fl.Flag=1"
                 + " left join Product pt on at.ProductID= pt.ProductID"
-                + " where at.DelFlag=0 and " + strCondition + " order by No";
+                + " where at.DelFlag=0 and (" + strCondition + ") order by No";
 
             try
             {

@@ -23,9 +23,9 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
             string strResult = "";
-            string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,dh.* from Honor dh left join SysUser su on dh.addUser = su.UserID  where dh.DelFlag=0 and "
+            string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,dh.* from Honor dh left join SysUser su on dh.addUser = su.UserID  where dh.DelFlag=0 and ("
                             + strCondition
-                            + " order by No";
+                            + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))

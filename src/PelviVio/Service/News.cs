@@ -23,9 +23,9 @@ namespace PelviVio.Service
                 strCondition = " 1=1 ";
             }
             string strResult = "";
-            string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,at.* from News at left join SysUser su on at.addUser = su.UserID  where at.DelFlag=0 and "
+            string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,at.* from News at left join SysUser su on at.addUser = su.UserID  where at.DelFlag=0 and ("
                             + strCondition
-                            + " order by No";
+                            + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))

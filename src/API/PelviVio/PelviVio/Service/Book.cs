@@ -30,7 +30,7 @@ namespace PelviVio.Service
                             "from Book at left join SysUser su " +
                             "on at.addUser = su.UserID " +
                             " left join FileList fl on at.ID = fl.SourceID and fl.Flag=1 " + //获取固定位置图片
-                            "where at.DelFlag=0 and " + strCondition + " order by No";
+                            "where at.DelFlag=0 and (" + strCondition + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))

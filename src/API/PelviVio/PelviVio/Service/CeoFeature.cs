@@ -29,7 +29,7 @@ namespace PelviVio.Service
             string strSql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,at.* " +
                             "from CeoFeature at left join SysUser su " +
                             "on at.addUser = su.UserID " +
-                            " where at.DelFlag=0 and " + strCondition + " order by No";
+                            " where at.DelFlag=0 and (" + strCondition + ") order by No";
             try
             {
                 if (uh.CheckUser(strUserID))

@@ -120,7 +120,7 @@ namespace PelviVio.Service
 
 
             string sql = " select row_number() over(order by  pd.SortNo ) as No,pd.ProductID,pd.ProductName,pd.SubName,dt.DictName as ProductType,pd.LectorID, fl.ImageUrl,pd.ProductStatus,su.Name as AddUser,pd.AddTime "
-                            + " from Product pd LEFT join SysUser su  on pd.AddUser = su.UserID LEFT JOIN Dict dt ON pd.ProductType = dt.DictID  left join FileList fl on pd.ProductID = fl.SourceID and fl.Flag=1 Where pd.DelFlag = 0 and " + strCondition + " order by No";
+                            + " from Product pd LEFT join SysUser su  on pd.AddUser = su.UserID LEFT JOIN Dict dt ON pd.ProductType = dt.DictID  left join FileList fl on pd.ProductID = fl.SourceID and fl.Flag=1 Where pd.DelFlag = 0 and (" + strCondition + ") order by No";
 
             try
             {

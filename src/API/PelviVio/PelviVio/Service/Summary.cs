@@ -31,8 +31,8 @@ namespace PelviVio.Service
             }
 
             string sql = "select row_number() over(order by  SortNo ) as No,su.Name as AddName,at.* "
-            + " from Summary at left join SysUser su on at.addUser = su.UserID  where at.DelFlag=0 and "
-            + strCondition + " order by No";
+            + " from Summary at left join SysUser su on at.addUser = su.UserID  where at.DelFlag=0 and ("
+            + strCondition + ") order by No";
 
             try
             {
