@@ -91,50 +91,50 @@ namespace PelviVio.Service
                 //获取USerID
                 if (uh.CheckUser(strUserID))
                 {
-                    SqlParameter parameter0 = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
-                    parameter0.Direction = ParameterDirection.Input;
-                    parameter0.Value = new Guid(strID == "" ? "00000000-0000-0000-0000-000000000000" : strID);
-                    SqlParameter parameter1 = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
-                    parameter1.Direction = ParameterDirection.Input;
-                    parameter1.Value = strTitle;
-                    SqlParameter parameter2 = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
-                    parameter2.Direction = ParameterDirection.Input;
-                    parameter2.Value = strSummary;
-                    SqlParameter parameter3 = new SqlParameter("@Date", SqlDbType.Date);
-                    parameter3.Direction = ParameterDirection.Input;
-                    parameter3.Value = strDate == "" ? "1990-01-01" : strDate;
-                    SqlParameter parameter4 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    parameter4.Direction = ParameterDirection.Input;
-                    parameter4.Value = new Guid(strUserID);
-                    SqlParameter parameter5 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
-                    parameter5.Direction = ParameterDirection.Input;
-                    parameter5.Value = strContents;
-                    SqlParameter parameter6 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    parameter6.Direction = ParameterDirection.Input;
-                    parameter6.Value = strHtmlTitle;
-                    SqlParameter parameter7 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    parameter7.Direction = ParameterDirection.Input;
-                    parameter7.Value = strHtmlKey;
-                    SqlParameter parameter8 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    parameter8.Direction = ParameterDirection.Input;
-                    parameter8.Value = strHtmlDesc;
-                    SqlParameter parameter9 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    parameter9.Direction = ParameterDirection.Input;
-                    parameter9.Value = strFileList;
-                    SqlParameter parameter10 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
-                    parameter10.Direction = ParameterDirection.Output;
+                    SqlParameter parID = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    parID.Direction = ParameterDirection.Input;
+                    parID.Value = new Guid(strID == "" ? "00000000-0000-0000-0000-000000000000" : strID);
+                    SqlParameter parTitle = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
+                    parTitle.Direction = ParameterDirection.Input;
+                    parTitle.Value = strTitle;
+                    SqlParameter parSummary = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
+                    parSummary.Direction = ParameterDirection.Input;
+                    parSummary.Value = strSummary;
+                    SqlParameter parDate = new SqlParameter("@Date", SqlDbType.Date);
+                    parDate.Direction = ParameterDirection.Input;
+                    parDate.Value = strDate == "" ? "1990-01-01" : strDate;
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new Guid(strUserID);
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContents;
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
                     IDataParameter[] parameters = new IDataParameter[]{
-                    parameter0,
-                    parameter1,
-                    parameter2,
-                    parameter3,
-                    parameter4,
-                    parameter5,
-                    parameter6,
-                    parameter7,
-                    parameter8,
-                    parameter9,
-                    parameter10
+                    parID,
+                    parTitle,
+                    parSummary,
+                    parDate,
+                    parUserID,
+                    parContents,
+                    parHtmlTitle,
+                    parHtmlKey,
+                    parHtmlDesc,
+                    parFileList,
+                    parReturnValue
                 };
                     db.RunProcedureNoQuery("sp_EditDevelopHistory", parameters, true);
                     strRet = parameters[parameters.Length - 1].Value.ToString();

@@ -159,50 +159,50 @@ namespace PelviVio.Service
                 //获取USerID
                 if (uh.CheckUser(strUserID))
                 {
-                    SqlParameter parameter0 = new SqlParameter("@DictID", SqlDbType.UniqueIdentifier);
-                    parameter0.Direction = ParameterDirection.Input;
-                    parameter0.Value = new Guid(strDictID == "" ? "00000000-0000-0000-0000-000000000000" : strDictID);
-                    SqlParameter parameter1 = new SqlParameter("@DictName", SqlDbType.NVarChar, 50);
-                    parameter1.Direction = ParameterDirection.Input;
-                    parameter1.Value = strDictName;
-                    SqlParameter parameter2 = new SqlParameter("@DictTypeID", SqlDbType.UniqueIdentifier);
-                    parameter2.Direction = ParameterDirection.Input;
-                    parameter2.Value = new Guid(strDictTypeID == "" ? "00000000-0000-0000-0000-000000000000" : strDictTypeID);
-                    SqlParameter parameter3 = new SqlParameter("@DictDesc", SqlDbType.NVarChar, 250);
-                    parameter3.Direction = ParameterDirection.Input;
-                    parameter3.Value = strDictDesc;
-                    SqlParameter parameter4 = new SqlParameter("@IsExpire", SqlDbType.Bit);
-                    parameter4.Direction = ParameterDirection.Input;
-                    parameter4.Value = strIsExpire;
-                    SqlParameter parameter5 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    parameter5.Direction = ParameterDirection.Input;
-                    parameter5.Value = strFileList;
-                    SqlParameter parameter6 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    parameter6.Direction = ParameterDirection.Input;
-                    parameter6.Value = new Guid(strUserID);
-                    SqlParameter parameter7 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    parameter7.Direction = ParameterDirection.Input;
-                    parameter7.Value = strHtmlTitle;
-                    SqlParameter parameter8 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    parameter8.Direction = ParameterDirection.Input;
-                    parameter8.Value = strHtmlKey;
-                    SqlParameter parameter9 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    parameter9.Direction = ParameterDirection.Input;
-                    parameter9.Value = strHtmlDesc;
-                    SqlParameter parameter10 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
-                    parameter10.Direction = ParameterDirection.Output;
+                    SqlParameter parDictID = new SqlParameter("@DictID", SqlDbType.UniqueIdentifier);
+                    parDictID.Direction = ParameterDirection.Input;
+                    parDictID.Value = new Guid(strDictID == "" ? "00000000-0000-0000-0000-000000000000" : strDictID);
+                    SqlParameter parDictName = new SqlParameter("@DictName", SqlDbType.NVarChar, 50);
+                    parDictName.Direction = ParameterDirection.Input;
+                    parDictName.Value = strDictName;
+                    SqlParameter parDictTypeID = new SqlParameter("@DictTypeID", SqlDbType.UniqueIdentifier);
+                    parDictTypeID.Direction = ParameterDirection.Input;
+                    parDictTypeID.Value = new Guid(strDictTypeID == "" ? "00000000-0000-0000-0000-000000000000" : strDictTypeID);
+                    SqlParameter parDictDesc = new SqlParameter("@DictDesc", SqlDbType.NVarChar, 250);
+                    parDictDesc.Direction = ParameterDirection.Input;
+                    parDictDesc.Value = strDictDesc;
+                    SqlParameter parIsExpire = new SqlParameter("@IsExpire", SqlDbType.Bit);
+                    parIsExpire.Direction = ParameterDirection.Input;
+                    parIsExpire.Value = strIsExpire;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new Guid(strUserID);
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
                     IDataParameter[] parameters = new IDataParameter[]{
-                    parameter0,
-                    parameter1,
-                    parameter2,
-                    parameter3,
-                    parameter4,
-                    parameter5,
-                    parameter6,
-                    parameter7,
-                    parameter8,
-                    parameter9,
-                    parameter10
+                    parDictID,
+                    parDictName,
+                    parDictTypeID,
+                    parDictDesc,
+                    parIsExpire,
+                    parFileList,
+                    parUserID,
+                    parHtmlTitle,
+                    parHtmlKey,
+                    parHtmlDesc,
+                    parReturnValue
                 };
                     db.RunProcedureNoQuery("sp_EditDict", parameters, true);
                     strRet = parameters[parameters.Length - 1].Value.ToString();

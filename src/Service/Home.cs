@@ -103,66 +103,66 @@ namespace PelviVio.Service
                 //获取USerID
                 if (uh.CheckUser(strUserID))
                 {
-                    SqlParameter parameter0 = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
-                    parameter0.Direction = ParameterDirection.Input;
-                    parameter0.Value = new Guid(strID == "" ? "00000000-0000-0000-0000-000000000000" : strID);
-                    SqlParameter parameter1 = new SqlParameter("@ProductID", SqlDbType.UniqueIdentifier);
-                    parameter1.Direction = ParameterDirection.Input;
-                    parameter1.Value = new Guid(strProductID == "" ? "00000000-0000-0000-0000-000000000000" : strProductID);
-                    SqlParameter parameter2 = new SqlParameter("@Desc", SqlDbType.VarChar, -1);
-                    parameter2.Direction = ParameterDirection.Input;
-                    parameter2.Value = strDesc;
-                    SqlParameter parameter3 = new SqlParameter("@BgColor", SqlDbType.NVarChar, 50);
-                    parameter3.Direction = ParameterDirection.Input;
-                    parameter3.Value = strBgColor;
-                    SqlParameter parameter4 = new SqlParameter("@FontColor", SqlDbType.NVarChar, 50);
-                    parameter4.Direction = ParameterDirection.Input;
-                    parameter4.Value = strFontColor;
-                    SqlParameter parameter5 = new SqlParameter("@MoreColor", SqlDbType.NVarChar, 50);
-                    parameter5.Direction = ParameterDirection.Input;
-                    parameter5.Value = strMoreColor;
-                    SqlParameter parameter6 = new SqlParameter("@Exp1", SqlDbType.NVarChar, 50);
-                    parameter6.Direction = ParameterDirection.Input;
-                    parameter6.Value = strExp1;
-                    SqlParameter parameter7 = new SqlParameter("@Exp2", SqlDbType.NVarChar, 50);
-                    parameter7.Direction = ParameterDirection.Input;
-                    parameter7.Value = strExp2;
-                    SqlParameter parameter8 = new SqlParameter("@Exp3", SqlDbType.NVarChar, 50);
-                    parameter8.Direction = ParameterDirection.Input;
-                    parameter8.Value = strExp3;
-                    SqlParameter parameter9 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    parameter9.Direction = ParameterDirection.Input;
-                    parameter9.Value = new Guid(strUserID);
-                    SqlParameter parameter10 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    parameter10.Direction = ParameterDirection.Input;
-                    parameter10.Value = strHtmlTitle;
-                    SqlParameter parameter11 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    parameter11.Direction = ParameterDirection.Input;
-                    parameter11.Value = strHtmlKey;
-                    SqlParameter parameter12 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    parameter12.Direction = ParameterDirection.Input;
-                    parameter12.Value = strHtmlDesc;
-                    SqlParameter parameter13 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    parameter13.Direction = ParameterDirection.Input;
-                    parameter13.Value = strFileList;
-                    SqlParameter parameter14 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
-                    parameter14.Direction = ParameterDirection.Output;
+                    SqlParameter parID = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    parID.Direction = ParameterDirection.Input;
+                    parID.Value = new Guid(strID == "" ? "00000000-0000-0000-0000-000000000000" : strID);
+                    SqlParameter parProductID = new SqlParameter("@ProductID", SqlDbType.UniqueIdentifier);
+                    parProductID.Direction = ParameterDirection.Input;
+                    parProductID.Value = new Guid(strProductID == "" ? "00000000-0000-0000-0000-000000000000" : strProductID);
+                    SqlParameter parDesc = new SqlParameter("@Desc", SqlDbType.VarChar, -1);
+                    parDesc.Direction = ParameterDirection.Input;
+                    parDesc.Value = strDesc;
+                    SqlParameter parBgColor = new SqlParameter("@BgColor", SqlDbType.NVarChar, 50);
+                    parBgColor.Direction = ParameterDirection.Input;
+                    parBgColor.Value = strBgColor;
+                    SqlParameter parFontColor = new SqlParameter("@FontColor", SqlDbType.NVarChar, 50);
+                    parFontColor.Direction = ParameterDirection.Input;
+                    parFontColor.Value = strFontColor;
+                    SqlParameter parMoreColor = new SqlParameter("@MoreColor", SqlDbType.NVarChar, 50);
+                    parMoreColor.Direction = ParameterDirection.Input;
+                    parMoreColor.Value = strMoreColor;
+                    SqlParameter parExp1 = new SqlParameter("@Exp1", SqlDbType.NVarChar, 50);
+                    parExp1.Direction = ParameterDirection.Input;
+                    parExp1.Value = strExp1;
+                    SqlParameter parExp2 = new SqlParameter("@Exp2", SqlDbType.NVarChar, 50);
+                    parExp2.Direction = ParameterDirection.Input;
+                    parExp2.Value = strExp2;
+                    SqlParameter parExp3 = new SqlParameter("@Exp3", SqlDbType.NVarChar, 50);
+                    parExp3.Direction = ParameterDirection.Input;
+                    parExp3.Value = strExp3;
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new Guid(strUserID);
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
                     IDataParameter[] parameters = new IDataParameter[]{
-                    parameter0,
-                    parameter1,
-                    parameter2,
-                    parameter3,
-                    parameter4,
-                    parameter5,
-                    parameter6,
-                    parameter7,
-                    parameter8,
-                    parameter9,
-                    parameter10,
-                    parameter11,
-                    parameter12,
-                    parameter13,
-                    parameter14
+                    parID,
+                    parProductID,
+                    parDesc,
+                    parBgColor,
+                    parFontColor,
+                    parMoreColor,
+                    parExp1,
+                    parExp2,
+                    parExp3,
+                    parUserID,
+                    parHtmlTitle,
+                    parHtmlKey,
+                    parHtmlDesc,
+                    parFileList,
+                    parReturnValue
 
                 };
                     db.RunProcedureNoQuery("sp_EditHome", parameters, true);

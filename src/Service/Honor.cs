@@ -116,51 +116,51 @@ namespace PelviVio.Service
             {
                 if (uh.CheckUser(strUserID))
                 {
-                    SqlParameter pm1 = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
-                    pm1.Direction = ParameterDirection.Input;
-                    pm1.Value = new System.Guid(strID == "" ? System.Guid.Empty.ToString() : strID);
+                    SqlParameter parID = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    parID.Direction = ParameterDirection.Input;
+                    parID.Value = new System.Guid(strID == "" ? System.Guid.Empty.ToString() : strID);
 
-                    SqlParameter pm2 = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
-                    pm2.Direction = ParameterDirection.Input;
-                    pm2.Value = strTitle;
+                    SqlParameter parTitle = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
+                    parTitle.Direction = ParameterDirection.Input;
+                    parTitle.Value = strTitle;
 
-                    SqlParameter pm3 = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
-                    pm3.Direction = ParameterDirection.Input;
-                    pm3.Value = strSummary;
+                    SqlParameter parSummary = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
+                    parSummary.Direction = ParameterDirection.Input;
+                    parSummary.Value = strSummary;
 
 
-                    SqlParameter pm5 = new SqlParameter("@Date", SqlDbType.Date);
-                    pm5.Direction = ParameterDirection.Input;
-                    pm5.Value = strDate == "" ? "1990-01-01" : strDate;
+                    SqlParameter parDate = new SqlParameter("@Date", SqlDbType.Date);
+                    parDate.Direction = ParameterDirection.Input;
+                    parDate.Value = strDate == "" ? "1990-01-01" : strDate;
 
-                    SqlParameter pm6 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    pm6.Direction = ParameterDirection.Input;
-                    pm6.Value = new System.Guid(strUserID);
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new System.Guid(strUserID);
 
-                    SqlParameter pm8 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
-                    pm8.Direction = ParameterDirection.Input;
-                    pm8.Value = strContents;
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContents;
 
-                    SqlParameter pm9 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    pm9.Direction = ParameterDirection.Input;
-                    pm9.Value = strHtmlTitle;
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
 
-                    SqlParameter pm10 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    pm10.Direction = ParameterDirection.Input;
-                    pm10.Value = strHtmlKey;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
 
-                    SqlParameter pm11 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    pm11.Direction = ParameterDirection.Input;
-                    pm11.Value = strHtmlDesc;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
 
-                    SqlParameter pm12 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    pm12.Direction = ParameterDirection.Input;
-                    pm12.Value = strFileList;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
 
-                    SqlParameter pm14 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
-                    pm14.Direction = ParameterDirection.Output;
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
 
-                    IDataParameter[] ps = { pm1, pm2, pm3, pm5, pm6, pm8, pm9, pm10, pm11, pm12, pm14 };
+                    IDataParameter[] ps = { parID, parTitle, parSummary, parDate, parUserID, parContents, parHtmlTitle, parHtmlKey, parHtmlDesc, parFileList, parReturnValue };
                     db.RunProcedureNoQuery("sp_EditHonor", ps, true);
 
                     strResult = ps[ps.Length - 1].Value.ToString();

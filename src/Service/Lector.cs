@@ -134,75 +134,75 @@ namespace PelviVio.Service
             {
                 if (uh.CheckUser(strUserID))
                 {
-                    SqlParameter pm1 = new SqlParameter("@LectorID", SqlDbType.UniqueIdentifier);
-                    pm1.Direction = ParameterDirection.Input;
-                    pm1.Value = new System.Guid(strLectorID == "" ? System.Guid.Empty.ToString() : strLectorID);
+                    SqlParameter parLectorID = new SqlParameter("@LectorID", SqlDbType.UniqueIdentifier);
+                    parLectorID.Direction = ParameterDirection.Input;
+                    parLectorID.Value = new System.Guid(strLectorID == "" ? System.Guid.Empty.ToString() : strLectorID);
 
-                    SqlParameter pm2 = new SqlParameter("@LectorName", SqlDbType.NVarChar, 20);
-                    pm2.Direction = ParameterDirection.Input;
-                    pm2.Value = strLectorName;
+                    SqlParameter parLectorName = new SqlParameter("@LectorName", SqlDbType.NVarChar, 20);
+                    parLectorName.Direction = ParameterDirection.Input;
+                    parLectorName.Value = strLectorName;
 
-                    SqlParameter pm3 = new SqlParameter("@LectorType", SqlDbType.UniqueIdentifier);
-                    pm3.Direction = ParameterDirection.Input;
-                    pm3.Value = new System.Guid(strLectorType);
+                    SqlParameter parLectorType = new SqlParameter("@LectorType", SqlDbType.UniqueIdentifier);
+                    parLectorType.Direction = ParameterDirection.Input;
+                    parLectorType.Value = new System.Guid(strLectorType);
 
-                    SqlParameter pm4 = new SqlParameter("@Overview", SqlDbType.NVarChar, 2000);
-                    pm4.Direction = ParameterDirection.Input;
-                    pm4.Value = strOverview;
+                    SqlParameter parOverview = new SqlParameter("@Overview", SqlDbType.NVarChar, 2000);
+                    parOverview.Direction = ParameterDirection.Input;
+                    parOverview.Value = strOverview;
 
-                    SqlParameter pm5 = new SqlParameter("@LectorCourse", SqlDbType.NVarChar, 200);
-                    pm5.Direction = ParameterDirection.Input;
-                    pm5.Value = strLectorCourse;
+                    SqlParameter parLectorCourse = new SqlParameter("@LectorCourse", SqlDbType.NVarChar, 200);
+                    parLectorCourse.Direction = ParameterDirection.Input;
+                    parLectorCourse.Value = strLectorCourse;
                     
-                    SqlParameter pm6 = new SqlParameter("@ServiceFirm", SqlDbType.NVarChar, 2000);
-                    pm6.Direction = ParameterDirection.Input;
-                    pm6.Value = strServiceFirm;
+                    SqlParameter parServiceFirm = new SqlParameter("@ServiceFirm", SqlDbType.NVarChar, 2000);
+                    parServiceFirm.Direction = ParameterDirection.Input;
+                    parServiceFirm.Value = strServiceFirm;
 
-                    SqlParameter pm7 = new SqlParameter("@Houor", SqlDbType.NVarChar, 500);
-                    pm7.Direction = ParameterDirection.Input;
-                    pm7.Value = strHouor;
+                    SqlParameter parHouor = new SqlParameter("@Houor", SqlDbType.NVarChar, 500);
+                    parHouor.Direction = ParameterDirection.Input;
+                    parHouor.Value = strHouor;
 
-                    SqlParameter pm8 = new SqlParameter("@Professback", SqlDbType.NVarChar, 1000);
-                    pm8.Direction = ParameterDirection.Input;
-                    pm8.Value = strProfessback;
+                    SqlParameter parProfessback = new SqlParameter("@Professback", SqlDbType.NVarChar, 1000);
+                    parProfessback.Direction = ParameterDirection.Input;
+                    parProfessback.Value = strProfessback;
 
-                    SqlParameter pm9 = new SqlParameter("@Expansion", SqlDbType.NVarChar, 2000);
-                    pm9.Direction = ParameterDirection.Input;
-                    pm9.Value = strExpansion;
+                    SqlParameter parExpansion = new SqlParameter("@Expansion", SqlDbType.NVarChar, 2000);
+                    parExpansion.Direction = ParameterDirection.Input;
+                    parExpansion.Value = strExpansion;
 
-                    SqlParameter pm10 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    pm10.Direction = ParameterDirection.Input;
-                    pm10.Value = new System.Guid(strUserID);
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new System.Guid(strUserID);
 
-                    SqlParameter pm11 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    pm11.Direction = ParameterDirection.Input;
-                    pm11.Value = strHtmlTitle;
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
 
-                    SqlParameter pm12 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    pm12.Direction = ParameterDirection.Input;
-                    pm12.Value = strHtmlKey;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
 
-                    SqlParameter pm13 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    pm13.Direction = ParameterDirection.Input;
-                    pm13.Value = strHtmlDesc;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
 
-                    SqlParameter pm14 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
-                    pm14.Direction = ParameterDirection.Input;
-                    pm14.Value = strContents;
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContents;
 
-                    SqlParameter pm15 = new SqlParameter("@LectorPosition", SqlDbType.NVarChar, 50);
-                    pm15.Direction = ParameterDirection.Input;
-                    pm15.Value = strLectorPosition;
+                    SqlParameter parLectorPosition = new SqlParameter("@LectorPosition", SqlDbType.NVarChar, 50);
+                    parLectorPosition.Direction = ParameterDirection.Input;
+                    parLectorPosition.Value = strLectorPosition;
 
-                    SqlParameter pm16 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    pm16.Direction = ParameterDirection.Input;
-                    pm16.Value = strFileList;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
 
 
-                    SqlParameter pm18 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
-                    pm18.Direction = ParameterDirection.Output;
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
 
-                    IDataParameter[] ps = { pm1, pm2, pm3, pm4, pm5, pm6, pm7, pm8, pm9, pm10, pm11, pm12, pm13, pm14, pm15, pm16, pm18 };
+                    IDataParameter[] ps = { parLectorID, parLectorName, parLectorType, parOverview, parLectorCourse, parServiceFirm, parHouor, parProfessback, parExpansion, parUserID, parHtmlTitle, parHtmlKey, parHtmlDesc, parContents, parLectorPosition, parFileList, parReturnValue };
                     db.RunProcedureNoQuery("sp_EditLector", ps, true);
 
                     strResult = ps[ps.Length - 1].Value.ToString();

@@ -117,54 +117,54 @@ namespace PelviVio.Service
             {
                 if (uh.CheckUser(strUserID))
                 {
-                    SqlParameter pm1 = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
-                    pm1.Direction = ParameterDirection.Input;
-                    pm1.Value = new System.Guid(strID == "" ? System.Guid.Empty.ToString() : strID);
+                    SqlParameter parID = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    parID.Direction = ParameterDirection.Input;
+                    parID.Value = new System.Guid(strID == "" ? System.Guid.Empty.ToString() : strID);
 
-                    SqlParameter pm2 = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
-                    pm2.Direction = ParameterDirection.Input;
-                    pm2.Value = strTitle;
+                    SqlParameter parTitle = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
+                    parTitle.Direction = ParameterDirection.Input;
+                    parTitle.Value = strTitle;
 
-                    SqlParameter pm3 = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
-                    pm3.Direction = ParameterDirection.Input;
-                    pm3.Value = strSummary;
+                    SqlParameter parSummary = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
+                    parSummary.Direction = ParameterDirection.Input;
+                    parSummary.Value = strSummary;
 
-                    SqlParameter pm4 = new SqlParameter("@Author", SqlDbType.NVarChar, 50);
-                    pm4.Direction = ParameterDirection.Input;
-                    pm4.Value = strAuthor;
+                    SqlParameter parAuthor = new SqlParameter("@Author", SqlDbType.NVarChar, 50);
+                    parAuthor.Direction = ParameterDirection.Input;
+                    parAuthor.Value = strAuthor;
 
-                    SqlParameter pm5 = new SqlParameter("@PublishDate", SqlDbType.Date);
-                    pm5.Direction = ParameterDirection.Input;
-                    pm5.Value = strPublishDate == "" ? "1990-01-01" : strPublishDate;
+                    SqlParameter parPublishDate = new SqlParameter("@PublishDate", SqlDbType.Date);
+                    parPublishDate.Direction = ParameterDirection.Input;
+                    parPublishDate.Value = strPublishDate == "" ? "1990-01-01" : strPublishDate;
 
-                    SqlParameter pm6 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    pm6.Direction = ParameterDirection.Input;
-                    pm6.Value = new System.Guid(strUserID);
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new System.Guid(strUserID);
 
-                    SqlParameter pm7 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
-                    pm7.Direction = ParameterDirection.Input;
-                    pm7.Value = strContents;
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContents;
 
-                    SqlParameter pm8 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    pm8.Direction = ParameterDirection.Input;
-                    pm8.Value = strHtmlTitle;
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
 
-                    SqlParameter pm9 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    pm9.Direction = ParameterDirection.Input;
-                    pm9.Value = strHtmlKey;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
 
-                    SqlParameter pm10 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    pm10.Direction = ParameterDirection.Input;
-                    pm10.Value = strHtmlDesc;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
 
-                    SqlParameter pm11 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    pm11.Direction = ParameterDirection.Input;
-                    pm11.Value = strFileList;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
 
-                    SqlParameter pm13 = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
-                    pm13.Direction = ParameterDirection.Output;
+                    SqlParameter parReturnValue = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
+                    parReturnValue.Direction = ParameterDirection.Output;
 
-                    IDataParameter[] ps = { pm1, pm2, pm3, pm4, pm5, pm6, pm7, pm8, pm9, pm10, pm11, pm13 };
+                    IDataParameter[] ps = { parID, parTitle, parSummary, parAuthor, parPublishDate, parUserID, parContents, parHtmlTitle, parHtmlKey, parHtmlDesc, parFileList, parReturnValue };
                     db.RunProcedureNoQuery("sp_EditNews", ps, true);
 
                     strResult = ps[ps.Length - 1].Value.ToString();

@@ -186,96 +186,96 @@ namespace PelviVio.Service
             {
 
                 if(uh.CheckUser(strUserID)){
-                    SqlParameter 预计参数 = new SqlParameter("@ProductID", SqlDbType.UniqueIdentifier);
-                    预计参数.Direction = ParameterDirection.Input;
-                    预计参数.Value = new Guid(strProductID == "" ? "00000000-0000-0000-0000-000000000000" : strProductID);
+                    SqlParameter parProductID = new SqlParameter("@ProductID", SqlDbType.UniqueIdentifier);
+                    parProductID.Direction = ParameterDirection.Input;
+                    parProductID.Value = new Guid(strProductID == "" ? "00000000-0000-0000-0000-000000000000" : strProductID);
 
-                    SqlParameter 预计参数1 = new SqlParameter("@ProductName", SqlDbType.NVarChar, 200);
-                    预计参数1.Direction = ParameterDirection.Input;
-                    预计参数1.Value = strProductName;
+                    SqlParameter parProductName = new SqlParameter("@ProductName", SqlDbType.NVarChar, 200);
+                    parProductName.Direction = ParameterDirection.Input;
+                    parProductName.Value = strProductName;
 
-                    SqlParameter 预计参数2 = new SqlParameter("@ProductType", SqlDbType.NVarChar, 50);
-                    预计参数2.Direction = ParameterDirection.Input;
-                    预计参数2.Value = strProductType;
+                    SqlParameter parProductType = new SqlParameter("@ProductType", SqlDbType.NVarChar, 50);
+                    parProductType.Direction = ParameterDirection.Input;
+                    parProductType.Value = strProductType;
 
-                    SqlParameter 预计参数3 = new SqlParameter("@LectorID", SqlDbType.NVarChar, 50);
-                    预计参数3.Direction = ParameterDirection.Input;
-                    预计参数3.Value = strLectorID;
+                    SqlParameter parLectorID = new SqlParameter("@LectorID", SqlDbType.NVarChar, 50);
+                    parLectorID.Direction = ParameterDirection.Input;
+                    parLectorID.Value = strLectorID;
 
-                    SqlParameter 预计参数4 = new SqlParameter("@CoreContent", SqlDbType.VarChar, -1);
-                    预计参数4.Direction = ParameterDirection.Input;
-                    预计参数4.Value = strCoreContent;
+                    SqlParameter parCoreContent = new SqlParameter("@CoreContent", SqlDbType.VarChar, -1);
+                    parCoreContent.Direction = ParameterDirection.Input;
+                    parCoreContent.Value = strCoreContent;
 
-                    SqlParameter 预计参数5 = new SqlParameter("@ValuePoint", SqlDbType.VarChar, -1);
-                    预计参数5.Direction = ParameterDirection.Input;
-                    预计参数5.Value = strValuePoint;
+                    SqlParameter parValuePoint = new SqlParameter("@ValuePoint", SqlDbType.VarChar, -1);
+                    parValuePoint.Direction = ParameterDirection.Input;
+                    parValuePoint.Value = strValuePoint;
 
-                    SqlParameter 预计参数6 = new SqlParameter("@ProductStatus", SqlDbType.NVarChar, 10);
-                    预计参数6.Direction = ParameterDirection.Input;
-                    预计参数6.Value = strProductStatus;
+                    SqlParameter parProductStatus = new SqlParameter("@ProductStatus", SqlDbType.NVarChar, 10);
+                    parProductStatus.Direction = ParameterDirection.Input;
+                    parProductStatus.Value = strProductStatus;
 
-                    SqlParameter 预计参数7 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    预计参数7.Direction = ParameterDirection.Input;
-                    预计参数7.Value = new Guid(strUserID);
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new Guid(strUserID);
 
-                    SqlParameter 预计参数8 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
-                    预计参数8.Direction = ParameterDirection.Input;
-                    预计参数8.Value = strContent;
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContent;
 
-                    SqlParameter 预计参数9 = new SqlParameter("@SubName", SqlDbType.NVarChar, 100);
-                    预计参数9.Direction = ParameterDirection.Input;
-                    预计参数9.Value = strSubName;
+                    SqlParameter parSubName = new SqlParameter("@SubName", SqlDbType.NVarChar, 100);
+                    parSubName.Direction = ParameterDirection.Input;
+                    parSubName.Value = strSubName;
 
-                    SqlParameter 预计参数10 = new SqlParameter("@IsHomeShow", SqlDbType.NVarChar, 10);
-                    预计参数10.Direction = ParameterDirection.Input;
-                    预计参数10.Value = strIsHomeShow;
+                    SqlParameter parIsHomeShow = new SqlParameter("@IsHomeShow", SqlDbType.NVarChar, 10);
+                    parIsHomeShow.Direction = ParameterDirection.Input;
+                    parIsHomeShow.Value = strIsHomeShow;
 
-                    SqlParameter 预计参数11 = new SqlParameter("@MediaTitle", SqlDbType.NVarChar, 100);
-                    预计参数11.Direction = ParameterDirection.Input;
-                    预计参数11.Value = strMediaTitle;
+                    SqlParameter parMediaTitle = new SqlParameter("@MediaTitle", SqlDbType.NVarChar, 100);
+                    parMediaTitle.Direction = ParameterDirection.Input;
+                    parMediaTitle.Value = strMediaTitle;
 
-                    SqlParameter 预计参数12 = new SqlParameter("@SubTypeID", SqlDbType.UniqueIdentifier);
-                    预计参数12.Direction = ParameterDirection.Input;
-                    预计参数12.Value = new Guid(strSubTypeID == "" ? "00000000-0000-0000-0000-000000000000" : strSubTypeID);
+                    SqlParameter parSubTypeID = new SqlParameter("@SubTypeID", SqlDbType.UniqueIdentifier);
+                    parSubTypeID.Direction = ParameterDirection.Input;
+                    parSubTypeID.Value = new Guid(strSubTypeID == "" ? "00000000-0000-0000-0000-000000000000" : strSubTypeID);
 
-                    SqlParameter 预计参数14 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    预计参数14.Direction = ParameterDirection.Input;
-                    预计参数14.Value = strFileList;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
 
-                    SqlParameter 预计参数15 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    预计参数15.Direction = ParameterDirection.Input;
-                    预计参数15.Value = strHtmlTitle;
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
 
-                    SqlParameter 预计参数16 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    预计参数16.Direction = ParameterDirection.Input;
-                    预计参数16.Value = strHtmlKey;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
 
-                    SqlParameter 预计参数17 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    预计参数17.Direction = ParameterDirection.Input;
-                    预计参数17.Value = strHtmlDesc;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
 
 
                     SqlParameter outputPara = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
                     outputPara.Direction = ParameterDirection.Output;
 
                     IDataParameter[] prams ={  
-                预计参数,
-                预计参数1,
-                预计参数2,
-                预计参数3,
-                预计参数4,
-                预计参数5,
-                预计参数6,
-                预计参数7,
-                预计参数8,
-                预计参数9,
-                预计参数10,
-                预计参数11,
-                预计参数12,
-                预计参数14,
-                预计参数15,
-                预计参数16,
-                 预计参数17,
+                parProductID,
+                parProductName,
+                parProductType,
+                parLectorID,
+                parCoreContent,
+                parValuePoint,
+                parProductStatus,
+                parUserID,
+                parContents,
+                parSubName,
+                parIsHomeShow,
+                parMediaTitle,
+                parSubTypeID,
+                parFileList,
+                parHtmlTitle,
+                parHtmlKey,
+                 parHtmlDesc,
                  outputPara
             };
 

@@ -108,61 +108,61 @@ namespace PelviVio.Service
             {
 
                  if(uh.CheckUser(strUserID)){
-                    SqlParameter 预计参数 = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
-                    预计参数.Direction = ParameterDirection.Input;
-                    预计参数.Value = new Guid(strID == "" ? "00000000-0000-0000-0000-000000000000" : strID);
+                    SqlParameter parID = new SqlParameter("@ID", SqlDbType.UniqueIdentifier);
+                    parID.Direction = ParameterDirection.Input;
+                    parID.Value = new Guid(strID == "" ? "00000000-0000-0000-0000-000000000000" : strID);
 
-                    SqlParameter 预计参数1 = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
-                    预计参数1.Direction = ParameterDirection.Input;
-                    预计参数1.Value = strTitle;
+                    SqlParameter parTitle = new SqlParameter("@Title", SqlDbType.NVarChar, 100);
+                    parTitle.Direction = ParameterDirection.Input;
+                    parTitle.Value = strTitle;
 
-                    SqlParameter 预计参数2 = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
-                    预计参数2.Direction = ParameterDirection.Input;
-                    预计参数2.Value = strSummary;
+                    SqlParameter parSummary = new SqlParameter("@Summary", SqlDbType.NVarChar, 250);
+                    parSummary.Direction = ParameterDirection.Input;
+                    parSummary.Value = strSummary;
 
-                    SqlParameter 预计参数3 = new SqlParameter("@Date", SqlDbType.Date);
-                    预计参数3.Direction = ParameterDirection.Input;
-                    预计参数3.Value = strDate == "" ? "1990-01-01" : strDate;
+                    SqlParameter parDate = new SqlParameter("@Date", SqlDbType.Date);
+                    parDate.Direction = ParameterDirection.Input;
+                    parDate.Value = strDate == "" ? "1990-01-01" : strDate;
 
-                    SqlParameter 预计参数4 = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
-                    预计参数4.Direction = ParameterDirection.Input;
-                    预计参数4.Value = new Guid(strUserID);
+                    SqlParameter parUserID = new SqlParameter("@UserID", SqlDbType.UniqueIdentifier);
+                    parUserID.Direction = ParameterDirection.Input;
+                    parUserID.Value = new Guid(strUserID);
 
-                    SqlParameter 预计参数5 = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
-                    预计参数5.Direction = ParameterDirection.Input;
-                    预计参数5.Value = strContents;
+                    SqlParameter parContents = new SqlParameter("@Contents", SqlDbType.VarChar, -1);
+                    parContents.Direction = ParameterDirection.Input;
+                    parContents.Value = strContents;
 
-                    SqlParameter 预计参数6 = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
-                    预计参数6.Direction = ParameterDirection.Input;
-                    预计参数6.Value = strHtmlTitle;
+                    SqlParameter parHtmlTitle = new SqlParameter("@HtmlTitle", SqlDbType.NVarChar, 100);
+                    parHtmlTitle.Direction = ParameterDirection.Input;
+                    parHtmlTitle.Value = strHtmlTitle;
 
-                    SqlParameter 预计参数7 = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
-                    预计参数7.Direction = ParameterDirection.Input;
-                    预计参数7.Value = strHtmlKey;
+                    SqlParameter parHtmlKey = new SqlParameter("@HtmlKey", SqlDbType.NVarChar, 100);
+                    parHtmlKey.Direction = ParameterDirection.Input;
+                    parHtmlKey.Value = strHtmlKey;
 
-                    SqlParameter 预计参数8 = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
-                    预计参数8.Direction = ParameterDirection.Input;
-                    预计参数8.Value = strHtmlDesc;
+                    SqlParameter parHtmlDesc = new SqlParameter("@HtmlDesc", SqlDbType.NVarChar, 200);
+                    parHtmlDesc.Direction = ParameterDirection.Input;
+                    parHtmlDesc.Value = strHtmlDesc;
 
-                    SqlParameter 预计参数9 = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
-                    预计参数9.Direction = ParameterDirection.Input;
-                    预计参数9.Value = strFileList;
+                    SqlParameter parFileList = new SqlParameter("@FileList", SqlDbType.NVarChar, 2000);
+                    parFileList.Direction = ParameterDirection.Input;
+                    parFileList.Value = strFileList;
 
 
                     SqlParameter outputPara = new SqlParameter("@ReturnValue", SqlDbType.NVarChar, 500);
                     outputPara.Direction = ParameterDirection.Output;
 
                     IDataParameter[] prams ={  
-                预计参数,
-                预计参数1,
-                预计参数2,
-                预计参数3,
-                预计参数4,
-                预计参数5,
-                预计参数6,
-                预计参数7,
-                预计参数8,
-                 预计参数9,
+                parID,
+                parTitle,
+                parSummary,
+                parDate,
+                parUserID,
+                parContents,
+                parHtmlTitle,
+                parHtmlKey,
+                parHtmlDesc,
+                 parFileList,
                  outputPara
             };
 
