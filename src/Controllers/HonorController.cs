@@ -11,41 +11,41 @@ namespace PelviVio.Controllers
         [HttpPost]
         public string GetHonorList(dynamic obj)
         {
-            string obj1= Convert.ToString(obj.UserID);
-            string obj2 = Convert.ToString(obj.Condition);
-            return hr.GetHonorList(obj1 , obj2);
+            string UserID= Convert.ToString(obj.UserID);
+            string Condition = Convert.ToString(obj.Condition);
+            return hr.GetHonorList(UserID , Condition);
         }
 
         [HttpPost]
         public string GetHonorDetail(dynamic obj)
         {
-            string obj1 = Convert.ToString(obj.ID);
-            return hr.GetHonorDetail(obj1);
+            string ID = Convert.ToString(obj.ID);
+            return hr.GetHonorDetail(ID);
         }
 
         [HttpPost]
         public string EditHonor(dynamic obj)
         {
-            string obj1 = Convert.ToString(obj.ID);
-            string obj2 = Convert.ToString(obj.Title);
-            string obj3 = Convert.ToString(obj.Summary);
-            string obj4 = Convert.ToString(obj.Date);
-            string obj5 = Convert.ToString(obj.Photo);
-            string obj6 = Convert.ToString(obj.UserID);
-            string obj7 = Convert.ToString(obj.Contents);
-            string obj8 = Convert.ToString(obj.HtmlTitle);
-            string obj9 = Convert.ToString(obj.HtmlKey);
-            string obj10 = Convert.ToString(obj.HtmlDesc);
-            string obj11 = Convert.ToString(obj.FileList);
-            return hr.EditHonor(obj1, obj2, obj3, obj4, obj6,obj7,obj8,obj9,obj10,obj11);
+            string ID = Convert.ToString(obj.ID);
+            string Title = Convert.ToString(obj.Title);
+            string Summary = Convert.ToString(obj.Summary);
+            string Date = Convert.ToString(obj.Date);
+            string Photo = Convert.ToString(obj.Photo);
+            string UserID = Convert.ToString(obj.UserID);
+            string Contents = Convert.ToString(obj.Contents);
+            string HtmlTitle = Convert.ToString(obj.HtmlTitle);
+            string HtmlKey = Convert.ToString(obj.HtmlKey);
+            string HtmlDesc = Convert.ToString(obj.HtmlDesc);
+            string FileList = Convert.ToString(obj.FileList);
+            return hr.EditHonor(ID, Title, Summary, Date, UserID,Contents,HtmlTitle,HtmlKey,HtmlDesc,FileList);
         }
 
         [HttpPost]
         public string DeleteHonor(dynamic obj)
         {
-            string obj1 = Convert.ToString(obj.ID);
-            string obj2 = Convert.ToString(obj.UserID);
-            return hr.DeleteHonor(obj1, obj2);
+            string ID = Convert.ToString(obj.ID);
+            string UserID = Convert.ToString(obj.UserID);
+            return hr.DeleteHonor(ID, UserID);
         }
     }
 }

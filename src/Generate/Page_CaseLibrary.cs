@@ -294,10 +294,10 @@ namespace PelviVio.Generate
         /// <returns></returns>
         public bool WebGenerate_CasePhotoInfo(string strAddUser)
         {
-            DataTable dtWindTypes = wt.GetWitnessTypeByDataTable(strAddUser, "", "1", "10000");
-            for (int i = 0; i < dtWindTypes.Rows.Count; i++)
+            DataTable dtWitnessTypes = wt.GetWitnessTypeByDataTable(strAddUser, "", "1", "10000");
+            for (int i = 0; i < dtWitnessTypes.Rows.Count; i++)
             {
-                if (!WebGenerate_CasePhotoInfo(dtWindTypes.Rows[i], strAddUser))
+                if (!WebGenerate_CasePhotoInfo(dtWitnessTypes.Rows[i], strAddUser))
                 {
                     lh.SaveLog("生成PC端图片区详情页", "生成PC端图片区详情页失败", "", strAddUser);
 
@@ -311,10 +311,10 @@ namespace PelviVio.Generate
         /// <summary>
         /// 生成pc图片区详情，单个
         /// </summary>
-        /// <param name="dtWintnessType"></param>
+        /// <param name="drWitnessType"></param>
         /// <param name="strAddUser"></param>
         /// <returns></returns>
-        public bool WebGenerate_CasePhotoInfo(DataRow dtWintnessType, string strAddUser)
+        public bool WebGenerate_CasePhotoInfo(DataRow drWitnessType, string strAddUser)
         {
             string result = "";
             int columnCount = 7;
@@ -333,7 +333,7 @@ namespace PelviVio.Generate
             key[5] = "$photolist$";
             key[6] = "$photopage$";
 
-            DataTable webHtml = wtk.GetWebHtmlKeyList("SourceID ='" + dtWintnessType["DictID"].ToString() + "'");
+            DataTable webHtml = wtk.GetWebHtmlKeyList("SourceID ='" + drWitnessType["DictID"].ToString() + "'");
             if (webHtml.Rows.Count > 0)
             {
                 value[0] = webHtml.Rows[0]["HtmlTitle"].ToString();
@@ -345,8 +345,8 @@ namespace PelviVio.Generate
             value[3] = uh.ReadTxtContent(rootPath + "WebTemplate/Head.html");
             value[4] = uh.ReadTxtContent(rootPath + "WebTemplate/Footer.html");
             //文章部分
-            string typeID = dtWintnessType["DictID"].ToString();
-            string autonum = dtWintnessType["AutoNum"].ToString();
+            string typeID = drWitnessType["DictID"].ToString();
+            string autonum = drWitnessType["AutoNum"].ToString();
             int Total = Convert.ToInt32(uh.GetListByQuery("Witness", "ID", "SortNo asc", "*", 1, 0, 1, "DelFlag=0 and TypeID='" + typeID + "'").Tables[0].Rows[0]["Total"]);
             int page = 12;
             int pageCount = uh.GetPageCount(Total, page);
@@ -768,10 +768,10 @@ namespace PelviVio.Generate
         /// <returns></returns>
         public bool WapGenerate_CasePhotoInfo(string strAddUser)
         {
-            DataTable dtWindTypes = wt.GetWitnessTypeByDataTable(strAddUser, "", "1", "10000");
-            for (int i = 0; i < dtWindTypes.Rows.Count; i++)
+            DataTable dtWitnessTypes = wt.GetWitnessTypeByDataTable(strAddUser, "", "1", "10000");
+            for (int i = 0; i < dtWitnessTypes.Rows.Count; i++)
             {
-                if (!WapGenerate_CasePhotoInfo(dtWindTypes.Rows[i], strAddUser))
+                if (!WapGenerate_CasePhotoInfo(dtWitnessTypes.Rows[i], strAddUser))
                 {
                     lh.SaveLog("生成手机端图片区详情页", "生成手机端图片区详情页失败", "", strAddUser);
 
@@ -785,10 +785,10 @@ namespace PelviVio.Generate
         /// <summary>
         /// 生成手机图片区详情，单个
         /// </summary>
-        /// <param name="dtWintnessType"></param>
+        /// <param name="drWitnessType"></param>
         /// <param name="strAddUser"></param>
         /// <returns></returns>
-        public bool WapGenerate_CasePhotoInfo(DataRow dtWintnessType, string strAddUser)
+        public bool WapGenerate_CasePhotoInfo(DataRow drWitnessType, string strAddUser)
         {
             string result = "";
             int columnCount = 8;
@@ -808,8 +808,8 @@ namespace PelviVio.Generate
             key[6] = "$photopage$";
             key[7] = "$typename$";
 
-            value[7] = HtmlText(dtWintnessType["DictName"]);
-            DataTable webHtml = wtk.GetWebHtmlKeyList("SourceID ='" + dtWintnessType["DictID"].ToString() + "'");
+            value[7] = HtmlText(drWitnessType["DictName"]);
+            DataTable webHtml = wtk.GetWebHtmlKeyList("SourceID ='" + drWitnessType["DictID"].ToString() + "'");
             if (webHtml.Rows.Count > 0)
             {
                 value[0] = webHtml.Rows[0]["HtmlTitle"].ToString();
@@ -821,8 +821,8 @@ namespace PelviVio.Generate
             value[3] = uh.ReadTxtContent(rootPath + "WapTemplate/Head.html");
             value[4] = uh.ReadTxtContent(rootPath + "WapTemplate/Footer.html");
             //文章部分
-            string typeID = dtWintnessType["DictID"].ToString();
-            string autonum = dtWintnessType["AutoNum"].ToString();
+            string typeID = drWitnessType["DictID"].ToString();
+            string autonum = drWitnessType["AutoNum"].ToString();
             int Total = Convert.ToInt32(uh.GetListByQuery("Witness", "ID", "SortNo asc", "*", 1, 0, 1, "DelFlag=0 and TypeID='" + typeID + "'").Tables[0].Rows[0]["Total"]);
             int page = 12;
             int pageCount = uh.GetPageCount(Total, page);

@@ -22,10 +22,10 @@ namespace PelviVio.Generate
         public bool WebGenerate_HonorList(string strAddUser)
         {
             string flag = "";
-            const int pagecout = 6;
-            GenerationHtml gh = new GenerationHtml(pagecout);
-            string[] strTemplateKey = new string[pagecout] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$honorlist$" };
-            string[] strTemplateValue = new string[pagecout];
+            const int keyCount = 6;
+            GenerationHtml gh = new GenerationHtml(keyCount);
+            string[] strTemplateKey = new string[keyCount] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$honorlist$" };
+            string[] strTemplateValue = new string[keyCount];
             gh.HtmlFilePath = "/about/";
             gh.TemplateFilePath = "~/WebTemplate/honor.html";
             gh.CurrentPath = 1;
@@ -71,10 +71,10 @@ namespace PelviVio.Generate
         public bool WapGenerate_HonorList(string strAddUser)
         {
             string flag = "";
-            const int pagecout = 6;
-            GenerationHtml gh = new GenerationHtml(pagecout);
-            string[] strTemplateKey = new string[pagecout] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$honorlist$" };
-            string[] strTemplateValue = new string[pagecout];
+            const int keyCount = 6;
+            GenerationHtml gh = new GenerationHtml(keyCount);
+            string[] strTemplateKey = new string[keyCount] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$honorlist$" };
+            string[] strTemplateValue = new string[keyCount];
             gh.HtmlFilePath = "/about/";
             gh.TemplateFilePath = "~/WapTemplate/honor.html";
             gh.CurrentPath = 0;

@@ -23,10 +23,10 @@ namespace PelviVio.Generate
         public bool WebGenerate_IndexList(string strAddUser)
         {
             string flag = "";
-            const int pagecout = 6;
-            GenerationHtml gh = new GenerationHtml(pagecout);
-            string[] strTemplateKey = new string[pagecout] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$indexlist$" };
-            string[] strTemplateValue = new string[pagecout];
+            const int keyCount = 6;
+            GenerationHtml gh = new GenerationHtml(keyCount);
+            string[] strTemplateKey = new string[keyCount] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$indexlist$" };
+            string[] strTemplateValue = new string[keyCount];
             gh.HtmlFilePath = "/index/";
             gh.TemplateFilePath = "~/WebTemplate/index.html";
             gh.CurrentPath = 1;
@@ -87,10 +87,10 @@ namespace PelviVio.Generate
         public bool WapGenerate_IndexList(string strAddUser)
         {
             string flag = "";
-            const int pagecout = 6;
-            GenerationHtml gh = new GenerationHtml(pagecout);
-            string[] strTemplateKey = new string[pagecout] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$indexlist$" };
-            string[] strTemplateValue = new string[pagecout];
+            const int keyCount = 6;
+            GenerationHtml gh = new GenerationHtml(keyCount);
+            string[] strTemplateKey = new string[keyCount] { "$title$", "$keywords$", "$description$", "$head$", "$footer$", "$indexlist$" };
+            string[] strTemplateValue = new string[keyCount];
             gh.HtmlFilePath = "/index/";
             gh.TemplateFilePath = "~/WapTemplate/index.html";
             gh.CurrentPath = 0;

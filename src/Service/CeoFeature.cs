@@ -183,11 +183,11 @@ namespace PelviVio.Service
                     //返回1时，则是数据保存成功！
                     if (rslt == "1")
                     {
-                        rslt = rslt = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        rslt = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        rslt =rslt = "{\"msg\":\"" + rslt + "\",\"data\":\"\"}";
+                        rslt = "{\"msg\":\"" + rslt + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("编辑总裁活动专稿", "编辑总裁活动专稿", "ID：" + strID + ";标题：" + strTitle + ";简介：" + strSummary + 
@@ -224,12 +224,12 @@ namespace PelviVio.Service
                     if (line > 0)
                     {
                         common.DeleteData(strID);
-                        rslt = rslt = "{\"msg\":\"Y\",\"data\":\"\"}"; ;
+                        rslt = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         rslt = "系统异常，请联系管理员!";
-                        rslt = rslt = "{\"msg\":\"" + rslt + "\",\"data\":\"\"}";
+                        rslt = "{\"msg\":\"" + rslt + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("总裁活动专稿", "删除", "ID:" + strID, strAddUser);

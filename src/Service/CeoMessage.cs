@@ -150,11 +150,11 @@ namespace PelviVio.Service
                     retstr = parameters[parameters.Length - 1].Value.ToString();
                     if (retstr == "1")
                     {
-                        retstr = retstr = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        retstr = retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("编辑总裁寄语", "编辑总裁寄语", "ID：" + strID + ";标题：" + strTitle + ";简介：" + strSummary +
                                 ";日期：" + strDate + ";图片视频URL：" + strFileList + ";HTML静态标题：" + strHtmlTitle +
@@ -193,12 +193,12 @@ namespace PelviVio.Service
                     if (rInt > 0)
                     {
                         common.DeleteData(strID);
-                        retstr = retstr = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         retstr = "系统异常，请联系管理员!";
-                        retstr = retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("总裁寄语", "删除", "ID:" + strID, strAddUser);
                 }

@@ -173,7 +173,7 @@ namespace PelviVio.Service
                     }
                     else
                     {
-                        retstr = retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("编辑分公司数据", "编辑", "DeptID：" + strDeptID +";个性签名：" + strSignatrue + ";分公司名称：" + strDeptName + ";分公司负责人：" + strLeaderName + ";分总照片URL：" + strFileList + ";分公司电话：" 
                         + strDeptTel + ";分公司传真" + strDeptFax + ";分公司地址" + strAddress + ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" 
@@ -213,12 +213,12 @@ namespace PelviVio.Service
                     if (rInt > 0)
                     {
                         common.DeleteData(strDeptID);
-                        retstr = retstr = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         retstr = "系统异常，请联系管理员!";
-                        retstr = retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
+                        retstr = "{\"msg\":\"" + retstr + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("分公司", "删除", "DeptID:" + strDeptID, strAddUser);
                 }

@@ -141,11 +141,11 @@ namespace PelviVio.Service
                     if (strRet == "1")
                     {
 
-                        strRet = strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        strRet = strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("编辑发展历程", "编辑发展历程", "ID：" + strID + ";标题：" + strTitle + ";简介：" + strSummary + ";日期：" + strDate
@@ -184,12 +184,12 @@ namespace PelviVio.Service
                         common.DeleteData(strID);
                         #endregion
 
-                        strRet = strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strRet = "系统异常，请联系管理员!";
-                        strRet = strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("发展历程", "删除", "ID:" + strID, strAddUser);

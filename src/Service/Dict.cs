@@ -209,11 +209,11 @@ namespace PelviVio.Service
                     if (strRet == "1")
                     {
 
-                        strRet = strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        strRet = strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("字典", "编辑字典信息", "ID：" + strDictID + ";字典名称：" + strDictName + ";字典类型：" + strDictTypeID
@@ -252,12 +252,12 @@ namespace PelviVio.Service
                         common.DeleteData(strID);
                         #endregion
 
-                        strRet = strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strRet = "系统异常，请联系管理员!";
-                        strRet = strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("字典", "删除", "ID:" + strID, strAddUser);

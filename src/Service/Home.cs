@@ -170,11 +170,11 @@ namespace PelviVio.Service
                     if (strRet == "1")
                     {
 
-                        strRet = strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        strRet = strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("编辑首页", "编辑首页", "ID：" + strID + ";产品ID：" + strProductID + ";简介：" + strDesc
@@ -222,12 +222,12 @@ namespace PelviVio.Service
 
                         #endregion
 
-                        strRet = strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strRet = "系统异常，请联系管理员!";
-                        strRet = strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
+                        strRet = "{\"msg\":\"" + strRet + "\",\"data\":\"\"}";
                     }
 
                     lh.SaveLog("首页", "删除", "ID:" + strID, strAddUser);

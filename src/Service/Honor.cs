@@ -166,11 +166,11 @@ namespace PelviVio.Service
                     strResult = ps[ps.Length - 1].Value.ToString();
                     if (strResult == "1")
                     {
-                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("编辑企业荣誉", "编辑企业荣誉", "ID：" + strID +
                                                                         ";标题：" + strTitle +
@@ -223,12 +223,12 @@ namespace PelviVio.Service
                     if (intResult > 0)
                     {
                         common.DeleteData(strID);
-                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strResult = "系统异常，请联系管理员!";
-                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("企业荣誉", "删除", "ID:" + strID, strAddUser);
                 }

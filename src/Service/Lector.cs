@@ -208,11 +208,11 @@ namespace PelviVio.Service
                     strResult = ps[ps.Length - 1].Value.ToString();
                     if (strResult == "1")
                     {
-                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("编辑讲师团队", "编辑讲师团队", "LectorID：" + strLectorID +
                                                                         ";讲师姓名：" + strLectorName +
@@ -277,12 +277,12 @@ namespace PelviVio.Service
                     if (intResult > 0)
                     {
                         common.DeleteData(LectorID);
-                        strResult = strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strResult = "系统异常，请联系管理员!";
-                        strResult = strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
+                        strResult = "{\"msg\":\"" + strResult + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("讲师团队", "删除", "LectorID:" + LectorID, strAddUser);
                 }

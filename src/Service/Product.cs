@@ -288,7 +288,7 @@ namespace PelviVio.Service
                     }
                     else
                     {
-                        result = result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
+                        result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("编辑分公司数据", "编辑", "ProductID：" + strProductID + ";产品名称：" + strProductName + ";产品类别：" + strProductType + ";主讲：" + strLectorID + ";媒体文件" + strFileList + ";有效状态：" + strProductStatus
                         + ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" + strHtmlDesc + ";用户ID" + strUserID, strUserID);
@@ -325,12 +325,12 @@ namespace PelviVio.Service
                     {
                         common.DeleteData(strProductID);
 
-                        result = result = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        result = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         result = "系统异常，请联系管理员!";
-                        result = result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
+                        result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("删除产品", "删除", "ProductID:" + strProductID, strAddUser);
                  }else{

@@ -171,11 +171,11 @@ namespace PelviVio.Service
                     result = prams[prams.Length - 1].Value.ToString();
                     if (result == "1")
                     {
-                        result = result = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        result = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
-                        result = result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
+                        result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("编辑恒远简介", "编辑恒远简介", "ID：" + strID + ";标题：" + strTitle + ";简介："+ strSummary + ";日期：" + strDate + ";图片视频URL：" + strFileList 
                         + ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" + strHtmlDesc + ";用户ID" + strUserID, strUserID);
@@ -207,12 +207,12 @@ namespace PelviVio.Service
                     if (effectedNum > 0)
                     {
                         common.DeleteData(strID);
-                        result = result = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        result = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         result = "系统异常，请联系管理员!";
-                        result = result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
+                        result = "{\"msg\":\"" + result + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("恒远简介", "删除", "ID:" + strID, strAddUser);
                 }else{

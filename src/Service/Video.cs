@@ -133,9 +133,9 @@ namespace PelviVio.Service
                     strReturn = paras[paras.Length - 1].Value.ToString();
 
                     if (strReturn == "1")
-                        strReturn = strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
                     else
-                        strReturn = strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
 
                     lh.SaveLog("编辑视频区", "编辑企业荣誉", "ID：" + strID + ";标题：" + strTitle + ";简介：" + strSummary + ";URL：" + strFileList + ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" + strHtmlDesc + ";用户ID" + strUserID, strUserID);
                 }
@@ -167,12 +167,12 @@ namespace PelviVio.Service
                     if (count > 0)
                     {
                         common.DeleteData(strID);
-                        strReturn = strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strReturn = "系统异常，请联系管理员!";
-                        strReturn = strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("视频区", "删除", "ID:" + strID, strAddUser);
                 }

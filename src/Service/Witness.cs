@@ -164,9 +164,9 @@ namespace PelviVio.Service
                     strReturn = paras[paras.Length - 1].Value.ToString();
 
                     if (strReturn == "1")
-                        strReturn = strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
                     else
-                        strReturn = strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
 
                     lh.SaveLog("编辑客户见证", "编辑客户见证", "ID：" + strID + ";企业名称：" + strCustomerName + ";姓名：" + strName + ";标题：" + strTitle + ";简介：" + strSummary + ";区域：" + strArea + ";行业：" + strTrade + ";课程：" + strCource + ";视频图片URL：" + strFileList + ";HTML静态标题：" + strHtmlTitle + ";HTML静态关键字：" + strHtmlKey + ";HTML静态描述：" + strHtmlDesc + ";用户ID" + strUserID, strUserID);
                 }
@@ -198,12 +198,12 @@ namespace PelviVio.Service
                     if (count > 0)
                     {
                         common.DeleteData(strID);
-                        strReturn = strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"Y\",\"data\":\"\"}";
                     }
                     else
                     {
                         strReturn = "系统异常，请联系管理员!";
-                        strReturn = strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
+                        strReturn = "{\"msg\":\"" + strReturn + "\",\"data\":\"\"}";
                     }
                     lh.SaveLog("客户见证", "删除", "ID:" + strID, strAddUser);
                 }
