@@ -31,22 +31,22 @@ namespace PelviVio.Controllers
         [HttpPost]
         public string EditLector(dynamic obj)
         {
-               string lectorid = Convert.ToString(obj.LectorID);
-                      string lectorname=Convert.ToString(obj.LectorName);
-                              string lectortype=Convert.ToString(obj.LectorType);
-                                      string overview=Convert.ToString(obj.Overview);
-                                              string lectorcourse =Convert.ToString(obj.LectorCourse);
-                                                      string servicefirm=Convert.ToString(obj.ServiceFirm);
-                                                              string houor =Convert.ToString(obj.Houor);
-                                                                      string professback =Convert.ToString(obj.Professback);
-                                                                              string expansion=Convert.ToString(obj.Expansion);
-                                                                                      string userid=Convert.ToString(obj.UserID);
-                                                                                              string htmltitle=Convert.ToString(obj.HtmlTitle);
-                                                                                                      string htmlkey=Convert.ToString(obj.HtmlKey);
-                                                                                                              string htmldesc=Convert.ToString(obj.HtmlDesc);
-                                                                                                                      string content=Convert.ToString(obj.Contents);
-                                                                                                                              string lectorposition=Convert.ToString(obj.LectorPosition);
-                                                                                                                                      string filelist=Convert.ToString(obj.FileList);
+            string lectorid = Convert.ToString(obj.LectorID);
+            string lectorname=Convert.ToString(obj.LectorName);
+            string lectortype=Convert.ToString(obj.LectorType);
+            string overview=Convert.ToString(obj.Overview);
+            string lectorcourse =Convert.ToString(obj.LectorCourse);
+            string servicefirm=Convert.ToString(obj.ServiceFirm);
+            string houor =Convert.ToString(obj.Houor);
+            string professback =Convert.ToString(obj.Professback);
+            string expansion=Convert.ToString(obj.Expansion);
+            string userid=Convert.ToString(obj.UserID);
+            string htmltitle=Convert.ToString(obj.HtmlTitle);
+            string htmlkey=Convert.ToString(obj.HtmlKey);
+            string htmldesc=Convert.ToString(obj.HtmlDesc);
+            string content=Convert.ToString(obj.Contents);
+            string lectorposition=Convert.ToString(obj.LectorPosition);
+            string filelist=Convert.ToString(obj.FileList);
             return lectorService.EditLector(lectorid,lectorname,lectortype,overview,lectorcourse,servicefirm,houor,professback,expansion,userid,htmltitle,htmlkey,htmldesc,content,lectorposition,filelist);
         }
         [HttpPost]

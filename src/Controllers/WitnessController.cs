@@ -76,7 +76,7 @@ namespace PelviVio.Controllers
         {
             string Condition = (dictID ?? "").Replace("'", "''");
             Condition = "DictID='" + Condition + "'";
-            return wt.GetWitnessListByJosn(Condition);
+            return wt.GetWitnessListByJson(Condition);
         }
         #endregion
     }

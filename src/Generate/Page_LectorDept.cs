@@ -93,19 +93,19 @@ namespace PelviVio.Generate
             strTemplateValue[3] = uh.ReadTxtContent(strPath + "WebTemplate/Head.html");
             strTemplateValue[4] = uh.ReadTxtContent(strPath + "WebTemplate/Footer.html");
 
-            DataTable dtNews = dept.GetDeptListByDataTable(strAddUser, "", "1", "100");
-            if (dtNews != null)
+            DataTable dtDept = dept.GetDeptListByDataTable(strAddUser, "", "1", "100");
+            if (dtDept != null)
             {
-                for (int i = 0; i < dtNews.Rows.Count; i++)
+                for (int i = 0; i < dtDept.Rows.Count; i++)
                 {
-                    string strDeptName = dtNews.Rows[i]["DeptName"].ToString();
+                    string strDeptName = dtDept.Rows[i]["DeptName"].ToString();
 
                     strTemplateValue[5] += "<div class='div-lector' id='" + strDeptName + "' name='" + strDeptName + "'>" +
-                       "<div class='leftPannel'> <img src = '" + uh.GetImagePath(dtNews.Rows[i]["ImageUrl"].ToString()) + "'/></div >" +
-                       "<div class='centerPannel'> <h2>" + dtNews.Rows[i]["Signatrue"].ToString() + "</h2><div class='div-name'><p>" + dtNews.Rows[i]["LeaderName"].ToString() + "</p></div><br/> <div class='div-dept'> <div>" +
+                       "<div class='leftPannel'> <img src = '" + uh.GetImagePath(dtDept.Rows[i]["ImageUrl"].ToString()) + "'/></div >" +
+                       "<div class='centerPannel'> <h2>" + dtDept.Rows[i]["Signatrue"].ToString() + "</h2><div class='div-name'><p>" + dtDept.Rows[i]["LeaderName"].ToString() + "</p></div><br/> <div class='div-dept'> <div>" +
                        "<strong>" + strDeptName + "</strong></div> <strong>负责人</strong> </div> " +
-                       "<div class='div-phone'><div>电话：" + dtNews.Rows[i]["DeptTel"].ToString() + "</div> <div>传真：" + dtNews.Rows[i]["DeptFax"].ToString() + "</div> " +
-                       "<div>地址：" + dtNews.Rows[i]["Address"].ToString() + "</div> </div></div></div> ";
+                       "<div class='div-phone'><div>电话：" + dtDept.Rows[i]["DeptTel"].ToString() + "</div> <div>传真：" + dtDept.Rows[i]["DeptFax"].ToString() + "</div> " +
+                       "<div>地址：" + dtDept.Rows[i]["Address"].ToString() + "</div> </div></div></div> ";
                 }
 
                 gh.FileName = "dept.html";
@@ -296,19 +296,19 @@ namespace PelviVio.Generate
             strTemplateValue[3] = uh.ReadTxtContent(strPath + "WapTemplate/Head.html");
             strTemplateValue[4] = uh.ReadTxtContent(strPath + "WapTemplate/Footer.html");
 
-            DataTable dtNews = dept.GetDeptListByDataTable(strAddUser, "", "1", "100");
-            if (dtNews != null)
+            DataTable dtDept = dept.GetDeptListByDataTable(strAddUser, "", "1", "100");
+            if (dtDept != null)
             {
-                for (int i = 0; i < dtNews.Rows.Count; i++)
+                for (int i = 0; i < dtDept.Rows.Count; i++)
                 {
-                    string strDeptName = dtNews.Rows[i]["DeptName"].ToString();
+                    string strDeptName = dtDept.Rows[i]["DeptName"].ToString();
 
                     strTemplateValue[5] += "<div class='div-lector' id='" + strDeptName + "' name='" + strDeptName + "'>" +
-                       "<div class='leftPannel'> <img src = '" + uh.GetImagePath(dtNews.Rows[i]["ImageUrl"].ToString()) + "'/></div >" +
-                       "<div class='centerPannel'> <h2>" + dtNews.Rows[i]["Signatrue"].ToString() + "</h2><div class='div-name'><p>" + dtNews.Rows[i]["LeaderName"].ToString() + "</p></div><br/> <div class='div-dept'> <div>" +
+                       "<div class='leftPannel'> <img src = '" + uh.GetImagePath(dtDept.Rows[i]["ImageUrl"].ToString()) + "'/></div >" +
+                       "<div class='centerPannel'> <h2>" + dtDept.Rows[i]["Signatrue"].ToString() + "</h2><div class='div-name'><p>" + dtDept.Rows[i]["LeaderName"].ToString() + "</p></div><br/> <div class='div-dept'> <div>" +
                        "<strong>" + strDeptName + "</strong></div> <strong>负责人</strong> </div> " +
-                       "<div class='div-phone'><div>电话：" + dtNews.Rows[i]["DeptTel"].ToString() + "</div> <div>传真：" + dtNews.Rows[i]["DeptFax"].ToString() + "</div> " +
-                       "<div>地址：" + dtNews.Rows[i]["Address"].ToString() + "</div> </div></div></div> ";
+                       "<div class='div-phone'><div>电话：" + dtDept.Rows[i]["DeptTel"].ToString() + "</div> <div>传真：" + dtDept.Rows[i]["DeptFax"].ToString() + "</div> " +
+                       "<div>地址：" + dtDept.Rows[i]["Address"].ToString() + "</div> </div></div></div> ";
                 }
 
                 gh.FileName = "dept.html";

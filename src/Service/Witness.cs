@@ -298,7 +298,7 @@ namespace PelviVio.Service
         /// <summary>
         /// 获取客户见证列表,返回JSON
         /// </summary>
-        public string GetWitnessListByJosn(string strCondition)
+        public string GetWitnessListByJson(string strCondition)
         {
             string sql;
             string strReturn = "";
