@@ -125,6 +125,14 @@ namespace PelviVio.Tests
             JsonArray rows = c.List("LectorName='" + name + "'");
             Assert.Equal(1, (int)rows.Single()["No"]);
             Assert.Empty(c.List("LectorName='nobody'"));
+
+            // 每页 PageSize（10）条，第2页只有第11条
+            string type = System.Guid.NewGuid().ToString().ToUpper();
+            c.Fields["LectorType"] = type;
+            for (int i = 0; i < 11; i++) c.Edit("", Api.Unique("L"));
+            Assert.Equal(10, c.List("LectorType='" + type + "'").Count);
+            JsonNode page2 = Api.Post("Lector/GetLectorList", new { UserID = Api.AdminID, Condition = "LectorType='" + type + "'", PageIndex = "2" });
+            Assert.Equal(11, (int)page2["data"].AsArray().Single()["No"]);
         }
 
         [Fact]
@@ -138,6 +146,7 @@ namespace PelviVio.Tests
                 Assert.Equal("没有找到数据!", (string)c.Detail(Api.EmptyID)["msg"]);
             }
             Assert.Equal("用户异常，请重新登录!", (string)Api.Post("Dict/GetDictList", new { UserID = Api.EmptyID, Condition = "" })["msg"]);
+            Assert.Equal("系统异常，请联系管理员!", (string)Api.Post("Dict/GetDictList", new { UserID = Api.AdminID, Condition = "NoSuchColumn=1" })["msg"]);
         }
     }
 }

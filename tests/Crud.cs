@@ -34,7 +34,7 @@ namespace PelviVio.Tests
             return (string)r["msg"] == "Y" ? r["data"].AsArray() : new JsonArray();
         }
 
-        public JsonNode Row(string name) => List().FirstOrDefault(x => (string)x[Name] == name);
+        public JsonNode Row(string name) => List(Name + "='" + name + "'").FirstOrDefault(x => (string)x[Name] == name);
 
         public JsonNode Detail(string id) => Api.Post(Controller + "/Get" + Entity + "Detail", new Dictionary<string, object> { [DetailKey] = id, ["UserID"] = Api.AdminID });
 

@@ -161,6 +161,35 @@ namespace PelviVio.Tests
         }
 
         [Fact]
+        public void PagedListAnswersFalseWhenAnEarlierPageFails()
+        {
+            var videos = new Crud("Video") { Fields = { ["Summary"] = "v" } };
+            for (int i = System.Convert.ToInt32(Api.Sql("select count(*) from Video where DelFlag=0")); i < 13; i++) Store(videos, Api.Unique("V"));
+            var dicts = CatalogTests.Dicts();
+            for (int i = System.Convert.ToInt32(Api.Sql("select count(*) from Dict where DelFlag=0 and IsExpire=1 and DictTypeID='" + CatalogTests.PhotoTypeID + "'")); i < 13; i++)
+                Store(dicts, Api.Unique("类"));
+            JsonNode photoType = Dict(CatalogTests.PhotoTypeID, Api.Unique("类"), "p.jpg");
+            var witnesses = CatalogTests.Witnesses();
+            witnesses.Fields["TypeID"] = (string)photoType["DictID"];
+            for (int i = 0; i < 13; i++) Store(witnesses, Api.Unique("W"));
+            JsonNode lectorType = Dict(CatalogTests.LectorTypeID, Api.Unique("分页"), "t.jpg");
+            var lectors = CatalogTests.Lectors();
+            lectors.Fields["LectorType"] = (string)lectorType["DictID"];
+            for (int i = 0; i < 11; i++) Store(lectors, Api.Unique("L"));
+
+            // 第一页的文件位置被同名目录占住，写不进去；最后一页照常写出
+            foreach (var (type, file) in new[] { ("Video", "caseLibrary/caseVideo.html"), ("Photo", "caseLibrary/casePhoto.html"),
+                ("PhotoInfo", "caseLibrary/casePhotoInfo" + photoType["AutoNum"] + ".html"), ("Lector", "lectorDept/lector" + lectorType["AutoNum"] + ".html") })
+            {
+                string blocked = Path.Combine(Api.SiteRoot, "Html", "Web", file);
+                if (File.Exists(blocked)) File.Delete(blocked);
+                Directory.CreateDirectory(blocked);
+                try { Assert.Equal("false", Api.Post("Generate/GenerateHtml", new { UserID = Api.AdminID, Type = type }).ToJsonString()); }
+                finally { Directory.Delete(blocked); }
+            }
+        }
+
+        [Fact]
         public void ListsSplitAcrossSeveralFiles()
         {
             JsonNode type = Dict(CatalogTests.LectorTypeID, Api.Unique("分页"), "t.jpg");

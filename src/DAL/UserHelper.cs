@@ -197,7 +197,7 @@ namespace PelviVio.DAL
                             strWhere.Append(string.Format(" AddUser in (select UserID from dbo.fn_GetDeptsUsers('{0}'))", dtRole.Rows[i]["Depts"].ToString().Trim()));
                             break;
                         case "4":
-                            if (strWhere.ToString() != "")
+                            if (strWhere.ToString() != "" && dtRole.Rows[i]["Condition"].ToString().Trim() != string.Empty)
                             {
                                 strWhere.Append(" OR ");
                             }

@@ -173,6 +173,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
 
 
                 }
@@ -267,6 +271,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
 
 
                 }
@@ -384,6 +392,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + paths + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
                 }
             }
             if (result == GH.FileName)
@@ -476,6 +488,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
 
 
                 }
@@ -647,6 +663,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
 
 
                 }
@@ -741,6 +761,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
 
 
                 }
@@ -860,6 +884,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + paths + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
                 }
             }
             if (result == GH.FileName)
@@ -954,6 +982,10 @@ namespace PelviVio.Generate
                         GH.FileName = path + i + ".html";
                     }
                     result = GH.StartConvert(key, value);
+                    if (result != GH.FileName)
+                    {
+                        break;
+                    }
 
 
                 }

@@ -207,6 +207,10 @@ namespace PelviVio.Generate
                         gh.FileName = strpath + tempType + i + ".html";
                     }
                     flag = gh.StartConvert(strTemplateKey, strTemplateValue);
+                    if (flag != gh.FileName)
+                    {
+                        break;
+                    }
                 }
             }
             if (flag == gh.FileName)
@@ -410,6 +414,10 @@ namespace PelviVio.Generate
                         gh.FileName = strpath + tempType + i + ".html";
                     }
                     flag = gh.StartConvert(strTemplateKey, strTemplateValue);
+                    if (flag != gh.FileName)
+                    {
+                        break;
+                    }
                 }
             }
             if (flag == gh.FileName)

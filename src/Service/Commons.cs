@@ -85,8 +85,8 @@ namespace PelviVio.Service
                             " update RichText set DelFlag=1 where SourceID='" + SqlEscape(strID) + "'; ";
             try
             {
-                DataTable dt = db.ExecuteQuery(strSql);
-                if (dt.Rows.Count > 0)
+                int intRet = db.ExecuteSql(strSql);
+                if (intRet > 0)
                 {
                     bl = true;
                 }
@@ -150,7 +150,7 @@ namespace PelviVio.Service
             }
             catch (Exception ex)
             {
-                strString = "系统异常，请联系管理员!";
+                strString = "\"系统异常，请联系管理员!\"";
                 lh.SaveErr("获取图片视频数据", "ID" + strID, ex.ToString());
             }
 

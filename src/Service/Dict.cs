@@ -114,6 +114,7 @@ namespace PelviVio.Service
             }
             catch (Exception ex)
             {
+                strRet = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
                 //记录异常日志
                 lh.SaveErr("字典列表DataTable", "Where" + strWhere.Replace("'", "''"), ex.ToString());
             }

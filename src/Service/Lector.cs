@@ -29,9 +29,9 @@ namespace PelviVio.Service
             {
                 strCondition = " 1=1 ";
             }
-            string strSql = "select row_number() over(order by  SortNo ) as No,V_Lector.* from V_Lector where "
+            string strSql = "select * from (select row_number() over(order by  SortNo ) as No,V_Lector.* from V_Lector where "
                             + strCondition
-                            + "  order by No";
+                            + ")a where No > (" + intPageIndex + "-1)* " + intPageSize + " order by No limit " + intPageSize;
             try
             {
                 if (uh.CheckUser(strUserID))

@@ -467,6 +467,7 @@ namespace PelviVio.Service
             }
             catch (System.Exception ex)
             {
+                result = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
                 lh.SaveErr("根据产品类型查询活动图片集", "查询条件：SubTypeID=" + strProductTypeID, ex.ToString());
             }
 

@@ -322,6 +322,7 @@ namespace PelviVio.Service
             }
             catch (Exception ex)
             {
+                strReturn = "{\"msg\":\"系统异常，请联系管理员!\",\"data\":\"\"}";
                 lh.SaveErr("获取静态页面活动图片集返回JOSN", "", ex.ToString());
             }
             return strReturn;
