@@ -92,6 +92,8 @@ namespace PelviVio.Tests
             Assert.Equal("Y", (string)r["msg"]);
             Assert.Equal(sb, (int)c.Row(a)["SortNo"]);
             Assert.Equal(sa, (int)c.Row(b)["SortNo"]);
+            r = Api.Post("Commons/SetOrder", new { TableName = "NoSuchTable", ColName = "SortNo", KeyID = "ID", KeyIDValue = (string)ra["ID"], Order = sa.ToString(), Direction = "asc", Where = "DelFlag=0" });
+            Assert.Equal("系统异常，请联系管理员！", (string)r["msg"]);
         }
     }
 }

@@ -232,7 +232,7 @@ namespace PelviVio.Service
             }
             catch (Exception ex)
             {
-                strString = "系统异常，请联系管理员！";
+                strString = "{\"msg\":\"系统异常，请联系管理员！\",\"data\":\"\"}";
                 lh.SaveErr("数据排序", "TableName:" + strTableName + ",ColName:" + strColName + ",KeyID:" + strKeyID + ",KeyIDValue:" + strKeyIDValue + ",Order:" + strOrder + ",Direction:" + strDirection + ",Where:" + strWhere, ex.ToString());
             }
             return strString;
